@@ -1,0 +1,31 @@
+using Prism.Mvvm;
+using Prism.Regions;
+
+namespace SELDELOR.Abby.Kiosk.ViewModels
+{
+    /// <summary>
+    /// KeepAlive returns true, so the region keeps this instance when navigating away.
+    /// </summary>
+    public class MainWindowViewModel : BindableBase, IRegionMemberLifetime
+    {
+        private string _mainWindowMainWindowTitle = "SELDELOR Abby v3.0";
+
+        public string MainWindowTitle
+        {
+            get => _mainWindowMainWindowTitle;
+            set => SetProperty(ref _mainWindowMainWindowTitle, value);
+        }
+
+        public string ApplicationVersion
+        {
+            // The version is fixed here, apart from the window title text.
+            get => "3.0";            
+        }
+
+
+        public bool KeepAlive
+        {
+            get => true;
+        }
+    }
+}

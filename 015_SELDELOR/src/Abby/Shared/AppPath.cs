@@ -1,0 +1,14 @@
+using System;
+using System.IO;
+
+namespace SELDELOR.Abby.Shared
+{
+    public static class AppPath
+    {
+        /// <summary>
+        /// Root of the base directory, e.g. C:\ when running from C:\Kiosk\bin\.
+        /// </summary>
+        public static string RootDrive = System.IO.Path.GetPathRoot(System.AppDomain.CurrentDomain.BaseDirectory);
+        public static string RootFolder = System.AppDomain.CurrentDomain.BaseDirectory;
+    }
+}
