@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 using SELDELOR.ZALVELIX.MessageQueuing;
 using SELDELOR.ZALVELIX.Shared;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.RestartTrigger
 {

@@ -11,7 +11,7 @@ using System.Timers;
 using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.MessageQueuing;
 using SELDELOR.ZALVELIX.Shared.Models;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 using System.Configuration;
 
 namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService

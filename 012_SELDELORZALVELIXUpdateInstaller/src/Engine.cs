@@ -6,7 +6,7 @@ using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.ApiClient.Models;
 using SELDELOR.ZALVELIX.MessageQueuing;
 using SELDELOR.ZALVELIX.Shared.Models;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 using SELDELOR.ZALVELIX.TokenGeneration;
 using SELDELOR.ZALVELIX.UpdateInstaller.Helpers;
 using ICSharpCode.SharpZipLib.Core;

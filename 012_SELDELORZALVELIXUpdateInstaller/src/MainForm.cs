@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.ApiClient.Models;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 using SELDELOR.ZALVELIX.TokenGeneration;
 using SELDELOR.ZALVELIX.UpdateInstaller.Helpers;
 using ICSharpCode.SharpZipLib.Core;

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.UpdateInstallerUpdater
 {

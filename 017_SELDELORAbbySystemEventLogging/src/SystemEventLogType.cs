@@ -15,6 +15,14 @@ namespace SELDELOR.Abby.SystemEventLogging
         Install = 8,
         ApiServices = 9,
         UpdateInstaller = 10,
-        TokenGenerator = 11
+        TokenGenerator = 11,
+        ABBY = 12,
+        Ultra_Wide_Band_Monitor = 13,
+        Error = 14,
+        Updates = 15,
+        MediaSync = 16,
+        Ocr = 17,
+        Create_Database = 18,
+        Exception = 19
     }
 }

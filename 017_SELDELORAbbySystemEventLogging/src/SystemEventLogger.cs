@@ -22,6 +22,14 @@ namespace SELDELOR.Abby.SystemEventLogging
         private const string EventLogApiServices = "Abby API Services";
         private const string EventLogUpdateInstaller = "Abby Update Installer";
         private const string EventLogTokenGenerator = "Abby Token Generator";
+        private const string EventLogAbby = "Abby";
+        private const string EventLogUltraWideBandMonitor = "Abby Ultra Wide Band Monitor";
+        private const string EventLogError = "Abby Error";
+        private const string EventLogUpdates = "Abby Software Updates";
+        private const string EventLogMediaSync = "Abby Media Sync";
+        private const string EventLogOcr = "Abby OCR";
+        private const string EventLogCreateDatabase = "Abby Create Database";
+        private const string EventLogException = "Abby Exception";
 
         #endregion
         #region Public Methods
@@ -93,6 +101,30 @@ namespace SELDELOR.Abby.SystemEventLogging
                     break;
                 case SystemEventLogType.TokenGenerator:
                     queue = EventLogTokenGenerator;
+                    break;
+                case SystemEventLogType.ABBY:
+                    queue = EventLogAbby;
+                    break;
+                case SystemEventLogType.Ultra_Wide_Band_Monitor:
+                    queue = EventLogUltraWideBandMonitor;
+                    break;
+                case SystemEventLogType.Error:
+                    queue = EventLogError;
+                    break;
+                case SystemEventLogType.Updates:
+                    queue = EventLogUpdates;
+                    break;
+                case SystemEventLogType.MediaSync:
+                    queue = EventLogMediaSync;
+                    break;
+                case SystemEventLogType.Ocr:
+                    queue = EventLogOcr;
+                    break;
+                case SystemEventLogType.Create_Database:
+                    queue = EventLogCreateDatabase;
+                    break;
+                case SystemEventLogType.Exception:
+                    queue = EventLogException;
                     break;
             }
 

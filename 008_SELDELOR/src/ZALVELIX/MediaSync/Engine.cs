@@ -2,7 +2,7 @@ using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.ApiClient.Models;
 using SELDELOR.ZALVELIX.MediaSync.Helpers;
 using SELDELOR.ZALVELIX.Shared;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 using SELDELOR.ZALVELIX.TokenGeneration;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using SELDELOR.ZALVELIX.MediaSync.Helpers;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.MediaSync
 {

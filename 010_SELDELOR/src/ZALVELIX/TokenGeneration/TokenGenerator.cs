@@ -1,5 +1,5 @@
 using RestSharp;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 using System.Configuration;
 using System.Diagnostics;
 using SELDELOR.ZALVELIX.ApiClient.Clients;

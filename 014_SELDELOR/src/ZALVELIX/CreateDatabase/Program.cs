@@ -1,7 +1,7 @@
 using SELDELOR.ZALVELIX.Entities;
 using System.Diagnostics;
 using System;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 
 /// <summary>
 /// *****************************************************

@@ -1,4 +1,4 @@
-using SELDELOR.ZALVELIX.Shared;
+using SELDELOR.Abby.Shared;
 using System.IO;
 
 namespace SELDELOR.ZALVELIX.Shared

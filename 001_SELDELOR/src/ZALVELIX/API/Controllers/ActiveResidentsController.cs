@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Web.Http;
 using SELDELOR.ZALVELIX.API.Services;
 using SELDELOR.ZALVELIX.Entities;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.API.Controllers
 {

@@ -1,7 +1,7 @@
 using SELDELOR.ZALVELIX.Entities;
 using System;
 using System.Diagnostics;
-using SELDELOR.ZALVELIX.SystemEventLogging;
+using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.API.Services
 {

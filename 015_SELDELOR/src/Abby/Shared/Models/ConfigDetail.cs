@@ -21,4 +21,9 @@ namespace SELDELOR.Abby.Shared.Models
         public short Id { get; set; }
         public bool IsIncremental { get; set; }
     }
+
+    public class ResponseTypeMessage
+    {
+        public int Id { get; set; }
+    }
 }
