@@ -56,6 +56,15 @@ namespace SELDELOR.Tests
         }
 
         /// <summary>
+        /// Removes the tests' database (App.config: /tmp/seldelor-tests/ABBY.db); the next context creates it anew.
+        /// </summary>
+        public static void ResetDatabase()
+        {
+            Directory.CreateDirectory("/tmp/seldelor-tests");
+            File.Delete("/tmp/seldelor-tests/ABBY.db");
+        }
+
+        /// <summary>
         /// Runs a built program of the solution under mono as its README start does, the stand-ins first on PATH.
         /// </summary>
         public static string RunProgram(string exeName, string arguments = "")

@@ -32,6 +32,7 @@ namespace SELDELOR.ZALVELIX.API
             container.RegisterType<IMediaPathTypeService, MediaPathTypeService>();
             container.RegisterType<IPhidgetService, PhidgetService>();
             container.RegisterType<IPhidgetStyleTypeService, PhidgetStyleTypeService>();
+            container.RegisterType<IPhidgetTypeService, PhidgetTypeService>();
             container.RegisterType<IResidentService, ResidentService>();
             container.RegisterType<IResponseTypeService, ResponseTypeService>();
             container.RegisterType<IRoleService, RoleService>();

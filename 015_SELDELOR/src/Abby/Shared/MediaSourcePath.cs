@@ -11,6 +11,6 @@ namespace SELDELOR.Abby.Shared
         /// <summary>
         /// Computed once at type load, so later changes to MediaFolder never reach it.
         /// </summary>
-        public static string MediaRootPath = Path.Combine(AppPath.RootDrive, MediaFolder);
+        public static string MediaRoot = Path.Combine(AppPath.RootDrive, MediaFolder);
     }
 }

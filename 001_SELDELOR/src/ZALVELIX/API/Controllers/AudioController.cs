@@ -6,7 +6,7 @@ using System.Web.Http;
 using SELDELOR.ZALVELIX.API.Helpers;
 using SELDELOR.ZALVELIX.API.Models;
 using SELDELOR.ZALVELIX.API.Services;
-using SELDELOR.ZALVELIX.Shared;
+using SELDELOR.Abby.Shared;
 
 namespace SELDELOR.ZALVELIX.API.Controllers
 {

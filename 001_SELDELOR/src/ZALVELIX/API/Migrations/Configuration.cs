@@ -1,6 +1,6 @@
 namespace SELDELOR.ZALVELIX.API.Migrations
 {
-    using SELDELOR.ZALVELIX.Entities.Models;
+    using SELDELOR.ZALVELIX.Entities;
     using System.Data.Entity;
     using System.Data.Entity.Migrations;
 

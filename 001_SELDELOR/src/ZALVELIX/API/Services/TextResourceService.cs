@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
-using SELDELOR.ZALVELIX.API.Interfaces;
 using SELDELOR.ZALVELIX.API.Models;
 using SELDELOR.ZALVELIX.Entities;
 

@@ -1,7 +1,6 @@
-using SELDELOR.ZALVELIX.Entities;
 using System.Data.Entity;
 
-namespace SELDELOR.ZALVELIX.API
+namespace SELDELOR.ZALVELIX.Entities
 {
     /// <summary>
     /// Entity Framework context over the connection string named ABBYContext in config.

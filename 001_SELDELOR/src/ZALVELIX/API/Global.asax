@@ -1,0 +1,1 @@
+<%@ Application Inherits="SELDELOR.ZALVELIX.API.WebApiApplication" Language="C#" %>

@@ -1,0 +1,7 @@
+namespace SELDELOR.ZALVELIX.Entities
+{
+    public class PhidgetOutput
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace SELDELOR.ZALVELIX.Entities
+{
+    public class PublicMediaFile
+    {
+        public int Id { get; set; }
+        public short MediaPathTypeId { get; set; }
+        public int ResponseTypeId { get; set; }
+        public string Filename { get; set; }
+        public string Title { get; set; }
+        public bool IsLinked { get; set; }
+        public DateTime DateAdded { get; set; }
+        public int? PublicThumbnailId { get; set; }
+        public MediaPathType MediaPathType { get; set; }
+        public ResponseType ResponseType { get; set; }
+        public PublicThumbnail PublicThumbnail { get; set; }
+    }
+}

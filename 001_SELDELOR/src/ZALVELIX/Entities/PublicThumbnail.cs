@@ -1,0 +1,8 @@
+namespace SELDELOR.ZALVELIX.Entities
+{
+    public class PublicThumbnail
+    {
+        public int Id { get; set; }
+        public byte[] Image { get; set; }
+    }
+}
