@@ -60,7 +60,7 @@ namespace SELDELOR.ZALVELIX.API.Controllers
         [HttpDelete, Route("resident/{residentId}")]
         public async Task<IHttpActionResult> DeleteForResident(int residentId)
         {
-            var errMsg = await _activityEventLogService.Delete(residentId);
+            var errMsg = await _activityEventLogService.DeleteForResident(residentId);
 
             return Ok(errMsg);
         }

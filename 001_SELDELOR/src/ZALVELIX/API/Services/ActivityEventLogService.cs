@@ -204,7 +204,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 			return new ActivityEventLogModel
 			{
 				Id = el.Id,
-				ConfigDetailId = el.ConfigDetail.ConfigId,
+				ConfigDetailId = el.ConfigDetailId,
 				Date = string.Format("{0:D}", el.DateEntry),
 				Time = string.Format("{0:T}", el.DateEntry),
 				Resident = el.Resident != null ? $"{el.Resident.FirstName} {el.Resident.LastName}" : "N/A",

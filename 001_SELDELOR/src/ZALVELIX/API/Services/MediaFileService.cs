@@ -550,13 +550,13 @@ namespace SELDELOR.ZALVELIX.API.Services
                     IEnumerable<MediaFileModel> list;
                     if (!isResident)
                     {
-                        var data = Context.PublicMediaFile.Where(mf => mf.MediaPathTypeId == mediaPathTypeId && mf.Filename == filename).AsEnumerable();
+                        var data = Context.PublicMediaFile.Include(mf => mf.MediaPathType.MediaPathTypeCategory).Include(mf => mf.ResponseType.ResponseTypeCategory).Where(mf => mf.MediaPathTypeId == mediaPathTypeId && mf.Filename == filename).AsEnumerable();
 
                         list = data.Select(MapFromPublic);
                     }
                     else
                     {
-                        var data = Context.ResidentMediaFile.Where(mf => mf.MediaPathTypeId == mediaPathTypeId && mf.Filename == filename).AsEnumerable();
+                        var data = Context.ResidentMediaFile.Include(mf => mf.Resident).Include(mf => mf.MediaPathType.MediaPathTypeCategory).Include(mf => mf.ResponseType.ResponseTypeCategory).Where(mf => mf.MediaPathTypeId == mediaPathTypeId && mf.Filename == filename).AsEnumerable();
 
                         list = data.Select(MapFromResident);
                     }
@@ -726,13 +726,13 @@ namespace SELDELOR.ZALVELIX.API.Services
                     IEnumerable<MediaFileModel> list;
                     if (!isResident)
                     {
-                        var data = Context.PublicMediaFile.Where(mf => mf.IsLinked && mf.ResponseTypeId == responseTypeId && mf.Filename == filename).AsEnumerable();
+                        var data = Context.PublicMediaFile.Include(mf => mf.MediaPathType.MediaPathTypeCategory).Include(mf => mf.ResponseType.ResponseTypeCategory).Where(mf => mf.IsLinked && mf.ResponseTypeId == responseTypeId && mf.Filename == filename).AsEnumerable();
 
                         list = data.Select(MapFromPublic);
                     }
                     else
                     {
-                        var data = Context.ResidentMediaFile.Where(mf => mf.IsLinked && mf.ResponseTypeId == responseTypeId && mf.Filename == filename).AsEnumerable();
+                        var data = Context.ResidentMediaFile.Include(mf => mf.Resident).Include(mf => mf.MediaPathType.MediaPathTypeCategory).Include(mf => mf.ResponseType.ResponseTypeCategory).Where(mf => mf.IsLinked && mf.ResponseTypeId == responseTypeId && mf.Filename == filename).AsEnumerable();
 
                         list = data.Select(MapFromResident);
                     }
