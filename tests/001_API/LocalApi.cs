@@ -28,6 +28,17 @@ namespace SELDELOR.Tests.Api
 
         public static JToken Get(string url) => Send(HttpMethod.Get, url);
 
+        /// <summary>
+        /// A service as the program's Unity container builds it.
+        /// </summary>
+        public static T Resolve<T>()
+        {
+            _ = Client.Value;
+            return (T)GlobalConfiguration.Configuration.DependencyResolver.GetService(typeof(T));
+        }
+
+        public static HttpResponseMessage Raw(string url) => Client.Value.GetAsync(url).Result;
+
         public static JToken Send(HttpMethod method, string url, object body = null)
         {
             var request = new HttpRequestMessage(method, url);

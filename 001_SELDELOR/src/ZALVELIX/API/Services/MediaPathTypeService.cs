@@ -219,7 +219,7 @@ namespace SELDELOR.ZALVELIX.API.Services
             {
                 // FindAsync first checks entities already tracked by this context and only queries
                 // the database if none is found. A missing id is treated as success.
-                var pathType = await Context.MediaPathType.FindAsync((short)id);
+                var pathType = await Context.MediaPathType.FindAsync(id);
                 
                 if (pathType != null)
                 {
