@@ -5,6 +5,7 @@ using System.Diagnostics;
 using SELDELOR.ZALVELIX.ApiClient.Clients;
 using System;
 using SELDELOR.ZALVELIX.ApiClient.Models;
+using SELDELOR.Abby.TokenGeneration;
 
 
 namespace SELDELOR.ZALVELIX.TokenGeneration
