@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -50,7 +51,8 @@ namespace SELDELOR.Tests
             var dir = Path.Combine(EventLogDirectory, logName);
             if (!Directory.Exists(dir)) return string.Empty;
             var text = string.Empty;
-            foreach (var file in Directory.GetFiles(dir))
+            // Mono writes entry n to <n>.log.
+            foreach (var file in Directory.GetFiles(dir, "*.log").OrderBy(f => int.Parse(Path.GetFileNameWithoutExtension(f))))
                 text += File.ReadAllText(file);
             return text;
         }

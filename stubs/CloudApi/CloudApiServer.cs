@@ -1,7 +1,7 @@
 // Stand-in for the cloud admin API and its Auth0 token endpoint (not the real thing). It serves, on the address it is
 // given, the operations the kiosk's KioskClient, SyncClient and TokenGenerator call, answering from a JSON data file
 // that it reads at start and writes back after every change (see cloud-data.json for its shape). A token is issued
-// only for the data file's client credentials, and every other operation needs a token it issued.
+// only for the data file's client credentials and kept in the file (issuedTokens); every other operation needs one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,6 @@ namespace Stubs.CloudApi
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _dataFile;
-        private readonly HashSet<string> _tokens = new HashSet<string>();
         private JObject _data;
 
         public CloudApiServer(string prefix, string dataFile)
@@ -71,7 +70,7 @@ namespace Stubs.CloudApi
                 return IssueToken(JObject.Parse(new StreamReader(request.InputStream).ReadToEnd()));
 
             var authorization = request.Headers["Authorization"] ?? string.Empty;
-            if (!authorization.StartsWith("Bearer ") || !_tokens.Contains(authorization.Substring("Bearer ".Length)))
+            if (!authorization.StartsWith("Bearer ") || _data["issuedTokens"]?.Any(t => (string)t == authorization.Substring("Bearer ".Length)) != true)
                 return (401, new { errorMessage = "A valid access token is required." });
 
             Match m;
@@ -132,7 +131,9 @@ namespace Stubs.CloudApi
                 || (string)credentials["client_secret"] != (string)client["clientSecret"] || (string)credentials["audience"] != (string)client["audience"])
                 return (401, new { error = "access_denied", error_description = "Unauthorized" });
             var token = Guid.NewGuid().ToString("N");
-            _tokens.Add(token);
+            if (_data["issuedTokens"] == null) _data["issuedTokens"] = new JArray();
+            ((JArray)_data["issuedTokens"]).Add(token);
+            Saved(null);
             return (200, new { access_token = token, expires_in = ((int)client["tokenLifetimeSeconds"]).ToString(), token_type = "Bearer" });
         }
 

@@ -8,7 +8,7 @@ namespace SELDELOR.Tests.Api
     {
         private static int[] PostResidents()
         {
-            return new[] { "Ada", "Bob" }.Select(name => (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { FirstName = name, LastName = "Smith" })).ToArray();
+            return new[] { "Ada", "Bob" }.Select((name, i) => (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { Id = 12 + i, FirstName = name, LastName = "Smith" })).ToArray();
         }
 
         [Fact]

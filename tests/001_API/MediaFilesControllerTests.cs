@@ -12,7 +12,7 @@ namespace SELDELOR.Tests.Api
         {
             TestEnvironment.ResetDatabase();
             Seed.ResponseTypeAndPhidget();
-            var residentId = (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { FirstName = "Ada", LastName = "Smith" });
+            var residentId = (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { Id = 12, FirstName = "Ada", LastName = "Smith" });
             var song = (int)LocalApi.Send(HttpMethod.Post, "api/MediaFiles/thumb", new { ResidentId = 0, MediaPathTypeId = 1, ResponseTypeId = 1, Filename = "song.mp3", Title = "Song", IsLinked = true, Thumbnail = new { Image = new byte[] { 9, 8 } } });
             var photo = (int)LocalApi.Send(HttpMethod.Post, "api/MediaFiles", new { ResidentId = residentId, MediaPathTypeId = 4, ResponseTypeId = 1, Filename = "me.jpg", Title = "Me" });
 

@@ -11,7 +11,7 @@ namespace SELDELOR.Tests.Api
         public void Residents_ArePostedUpdatedAndDeleted()
         {
             TestEnvironment.ResetDatabase();
-            var id = (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { FirstName = "Ada", LastName = "Byron", Gender = "F", LanguageId = 2, UWBTagId = "tag-1", GameDifficultyLevel = 2 });
+            var id = (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { Id = 12, FirstName = "Ada", LastName = "Byron", Gender = "F", LanguageId = 2, UWBTagId = "tag-1", GameDifficultyLevel = 2 });
 
             LocalApi.Send(HttpMethod.Put, $"api/Residents/{id}", new { FirstName = "Ada", LastName = "Lovelace", Gender = "F", LanguageId = 1, UWBTagId = "tag-2", GameDifficultyLevel = 3 });
             var resident = LocalApi.Get("api/Residents").Single();

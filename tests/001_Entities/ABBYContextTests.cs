@@ -16,7 +16,7 @@ namespace SELDELOR.Tests.Entities
             var date = new DateTime(2026, 3, 4, 5, 6, 7);
             using (var context = new ABBYContext())
             {
-                var resident = new Resident { FirstName = "Ada", LastName = "Lovelace", Gender = "F", LanguageId = 2, BluetoothBeaconId = 7, UWBTagId = "tag-7", GameDifficultyLevel = 3, ProfilePicture = new byte[] { 1, 2 }, DateCreated = date, DateUpdated = date };
+                var resident = new Resident { Id = 12, FirstName = "Ada", LastName = "Lovelace", Gender = "F", LanguageId = 2, BluetoothBeaconId = 7, UWBTagId = "tag-7", GameDifficultyLevel = 3, ProfilePicture = new byte[] { 1, 2 }, DateCreated = date, DateUpdated = date };
                 var responseType = new ResponseType { Description = "Music", ResponseTypeCategoryId = 2, InteractiveActivityTypeId = 1, IsRandom = true, IsRotational = true };
                 var detail = new ConfigDetail { Phidget = new Phidget { Description = "Button 1", PhidgetType = new PhidgetType { Description = "Button" } }, PhidgetOutput = new PhidgetOutput(), PhidgetStyleType = new PhidgetStyleType { Description = "Momentary", IsIncremental = true }, ResponseType = responseType, Description = "Play music", Location = "Left" };
                 context.Config.Add(new Config { Description = "Main", IsActive = true, IsActiveEventLog = true, ConfigDetails = new[] { detail } });
@@ -54,6 +54,7 @@ namespace SELDELOR.Tests.Entities
                 var userRole = context.UserRole.Include(r => r.User).Include(r => r.Role).Single();
                 Assert.Equal(("admin", "Admin"), (userRole.User.Username, userRole.Role.Description));
                 Assert.Equal(1, context.ActiveResident.Single().ResidentId);
+                Assert.Equal(12, context.Resident.Single().Id);
                 var kiosk = context.Kiosk.Include(k => k.KioskTagIds).Single(k => k.KioskId == 22);
                 Assert.Equal(("T1", (int?)9, (DateTime?)date), (kiosk.KioskTagIds.Single().TagId, kiosk.HubSerialNumber, kiosk.TokenExpiryDate));
                 Assert.Equal("Kiosk Playlist", context.TextResource.Include(t => t.TextResourceType).Single(t => t.TextResourceTypeId == 2).Text);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Newtonsoft.Json.Linq;
 using Stubs.CloudApi;
 
 namespace SELDELOR.Tests.ApiClient
@@ -21,15 +22,16 @@ namespace SELDELOR.Tests.ApiClient
         /// <summary>
         /// Restarts the cloud stand-in over the sample data, this machine registered as kiosk 7; returns the data file.
         /// </summary>
-        public static string StartCloud(Func<string, string> editData = null)
+        public static string StartCloud(Action<JObject> editSyncData = null)
         {
             _cloud?.Dispose();
-            var data = Path.Combine(Path.GetTempPath(), "seldelor-cloud-test.json");
-            var text = File.ReadAllText(Path.Combine(TestEnvironment.RepositoryRoot, "stubs", "CloudApi", "cloud-data.json"))
-                .Replace("\"machineName\": \"kiosk-1\"", "\"machineName\": \"" + Environment.MachineName + "\"");
-            File.WriteAllText(data, editData == null ? text : editData(text));
-            _cloud = new CloudApiServer(CloudUrl, data);
-            return data;
+            var file = Path.Combine(Path.GetTempPath(), "seldelor-cloud-test.json");
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(TestEnvironment.RepositoryRoot, "stubs", "CloudApi", "cloud-data.json")));
+            data["kiosks"][0]["machineName"] = Environment.MachineName;
+            editSyncData?.Invoke((JObject)data["kiosks"][0]["sync"]);
+            File.WriteAllText(file, data.ToString());
+            _cloud = new CloudApiServer(CloudUrl, file);
+            return file;
         }
 
         public static string CloudToken() => new SELDELOR.ZALVELIX.TokenGeneration.TokenGenerator().GetToken();

@@ -71,11 +71,12 @@ namespace SELDELOR.Tests.ApiClient
         {
             var client = new ResidentsClient();
 
-            Assert.Null(client.Post(new Resident { FirstName = "Ada", LastName = "Moore", UWBTagId = "A1B2", LanguageId = 1 }, out var id));
+            Assert.Null(client.Post(new Resident { Id = 12, FirstName = "Ada", LastName = "Moore", UWBTagId = "A1B2", LanguageId = 1 }, out var id));
             Assert.Null(client.Put(id, new Resident { Id = id, FirstName = "Ada", LastName = "Shaw", UWBTagId = "A1B2", ProfilePicture = new byte[] { 7 } }));
 
             var resident = client.Get().Single();
             Assert.Equal(("Shaw", "A1B2", (byte)7), (resident.LastName, resident.UWBTagId, resident.ProfilePicture[0]));
+            Assert.Equal(12, id);
             Assert.Null(client.Delete(id));
             Assert.Empty(client.Get());
         }

@@ -1,9 +1,14 @@
 using System;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace SELDELOR.ZALVELIX.Entities
 {
     public class Resident
     {
+        /// <summary>
+        /// The cloud's id of the resident: the media sync keeps it, so it is not generated here.
+        /// </summary>
+        [DatabaseGenerated(DatabaseGeneratedOption.None)]
         public int Id { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }

@@ -2,6 +2,7 @@ using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.ApiClient.Models;
 using SELDELOR.ZALVELIX.MediaSync.Helpers;
 using SELDELOR.ZALVELIX.Shared;
+using SELDELOR.Abby.Shared;
 using SELDELOR.Abby.SystemEventLogging;
 using SELDELOR.ZALVELIX.TokenGeneration;
 using System;
@@ -248,7 +249,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                 var residentId = (isLinked) ? 0 : residents.First(r => r.Container == m.Container).Id;
                 // Shared library files go to SharedLibrary. Kiosk-container files go to Profiles\0
                 // and resident files to Profiles\<residentId>.
-                var destination = (isSharedLibrary) ? "SharedLibrary" : @$"Profiles\{residentId}";
+                var destination = (isSharedLibrary) ? "SharedLibrary" : Path.Combine("Profiles", residentId.ToString());
                 var mediaPath = _mediaPathTypes.First(pt => pt.Id == m.MediaPathTypeId).Path;
                 var category = _mediaPathTypes.First(pt => pt.Id == m.MediaPathTypeId).MediaPathTypeCategory.Description;
                 var fullName = Path.Combine(MediaSourcePath.MediaRoot, destination, mediaPath, m.Filename);
@@ -277,7 +278,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
             {
                 var mediaFile = _mediaFileItems.First(rm => rm.Id == item.MediaFileId);
                 var isSharedLibrary = mediaFile.Container == _sharedLibraryContainer;
-                var destination = (isSharedLibrary) ? "SharedLibrary" : @$"Profiles\{item.ResidentId}";
+                var destination = (isSharedLibrary) ? "SharedLibrary" : Path.Combine("Profiles", item.ResidentId.ToString());
                 var pathType = _mediaPathTypes.First(pt => pt.Id == mediaFile.MediaPathTypeId);
                 var mediaPath = pathType.Path;
                 return new SyncModel
@@ -497,7 +498,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                         }
                         else
                         {
-                            AddEventLog(s.FullName, SELDELOR.ZALVELIX.Shared.SyncEventLogTypeId.Add, SELDELOR.ZALVELIX.Shared.SyncEventLogItemTypeId.File);
+                            AddEventLog(s.FullName, SELDELOR.Abby.Shared.SyncEventLogTypeId.Add, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.File);
                             sb.Append("File '" + s.FullName + "' was added.</br>");
                         }
                     }
@@ -1044,7 +1045,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                             File.Delete(file);
                             sb.Append("File '" + current + "' was removed.</br>");
 
-                            AddEventLog(fileInfo.FullName, SELDELOR.ZALVELIX.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.ZALVELIX.Shared.SyncEventLogItemTypeId.File);
+                            AddEventLog(fileInfo.FullName, SELDELOR.Abby.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.File);
                         }
                         catch (Exception ex)
                         {
@@ -1114,7 +1115,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                         current = currentDir;
                         sb.Append("Path '" + currentDir + "' was removed.</br>");
 
-                        AddEventLog(current, SELDELOR.ZALVELIX.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.ZALVELIX.Shared.SyncEventLogItemTypeId.Folder);
+                        AddEventLog(current, SELDELOR.Abby.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.Folder);
                     }
                     else
                     {
@@ -1230,6 +1231,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                 // message, if there is one.
                 var errMessage = ex.Message.Contains("Check inner details") ? ex.InnerException?.Message ?? ex.Message : ex.Message;
                 SystemEventLogger.WriteEntry("GetSyncData: " + errMessage, SystemEventLogType.MediaSync, EventLogEntryType.Error);
+                syncData = null;
             }
 
             return syncData;
@@ -1390,12 +1392,12 @@ namespace SELDELOR.ZALVELIX.MediaSync
                     var destination = _mediaPathTypes.Single(pt => pt.Id == deletedFile.MediaPathTypeId).Path;
                     // Resident Id 0 is treated as shared-library media for the logged path only.
                     // The record itself is deleted by Id.
-                    var containerName = (deletedFile.ResidentId == 0) ? "SharedLibrary" : @$"Profiles\{deletedFile.ResidentId}";
+                    var containerName = (deletedFile.ResidentId == 0) ? "SharedLibrary" : Path.Combine("Profiles", deletedFile.ResidentId.ToString());
 
                     var fullName = Path.Combine(MediaSourcePath.MediaRoot, containerName, destination, deletedFile.Filename);
                     // The second argument is true only for resident media (ResidentId not 0).
                     _mediaFilesClient.Delete(deletedFile.Id, deletedFile.ResidentId != 0);
-                    AddEventLog(fullName, SELDELOR.ZALVELIX.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.ZALVELIX.Shared.SyncEventLogItemTypeId.File);
+                    AddEventLog(fullName, SELDELOR.Abby.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.File);
                 }
             }
             catch (Exception ex)
@@ -1480,7 +1482,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                 var mediaPathType = _mediaPathTypes.Single(pt => pt.Id == thumb.MediaPathTypeId);
                 // IsLinked is true only for shared-library items, so all other items resolve under
                 // Profiles\<ResidentId>.
-                var container = thumb.IsLinked ? "SharedLibrary" : $"{"Profiles"}\\{thumb.ResidentId}";
+                var container = thumb.IsLinked ? "SharedLibrary" : Path.Combine("Profiles", thumb.ResidentId.ToString());
                 var mediaPath = mediaPathType.Path;
                 var rootFolder = Path.Combine(MediaSourcePath.MediaRoot, container, mediaPath, ThumbnailFolder);
                 // Each thumbnail folder is listed once, however many media files share it.
