@@ -7,15 +7,15 @@ using System.ServiceProcess;
 using System.Text;
 using System.Text.Json;
 using System.Timers;
-using SELDELOR.Abby.ApiClient.Clients;
+using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.Abby.Shared;
 using SELDELOR.Abby.Shared.Models;
 using SELDELOR.Abby.SystemEventLogging;
 using Windows.Gaming.Input;
-using CustomMessageQueue = SELDELOR.Abby.MessageQueuing.CustomMessageQueue;
-using CustomMessageQueueArgs = SELDELOR.Abby.MessageQueuing.CustomMessageQueueArgs;
-using MessageEventArgs = SELDELOR.Abby.MessageQueuing.MessageEventArgs;
-using MessageQueueType = SELDELOR.Abby.MessageQueuing.MessageQueueType;
+using CustomMessageQueue = SELDELOR.ZALVELIX.MessageQueuing.CustomMessageQueue;
+using CustomMessageQueueArgs = SELDELOR.ZALVELIX.MessageQueuing.CustomMessageQueueArgs;
+using MessageEventArgs = SELDELOR.ZALVELIX.MessageQueuing.MessageEventArgs;
+using MessageQueueType = SELDELOR.ZALVELIX.MessageQueuing.MessageQueueType;
 using Timer = System.Timers.Timer;
 
 namespace SELDELOR.Abby.ControllerService;
@@ -148,11 +148,11 @@ internal class ControllerService : ServiceBase
         {
             ConfigDetails = config.ConfigDetails.Select(x => new ConfigDetailMessage
             {
-                ControlTypeId = x.ControlType.Id,
+                ControlTypeId = x.Phidget.Id,
                 ControlStyleType = new ControlStyleTypeMessage
                 {
-                    Id = x.ControlStyleType.Id,
-                    IsIncremental = x.ControlStyleType.IsIncremental
+                    Id = x.PhidgetStyleType.Id,
+                    IsIncremental = x.PhidgetStyleType.IsIncremental
                 },
                 ResponseType = new ResponseTypeMessage
                 {

@@ -10,7 +10,7 @@ using System.Text.Json;
 using System.Timers;
 using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.MessageQueuing;
-using SELDELOR.ZALVELIX.Shared.Models;
+using SELDELOR.Abby.Shared.Models;
 using SELDELOR.Abby.SystemEventLogging;
 using System.Configuration;
 

@@ -20,6 +20,25 @@ namespace SELDELOR.Tests.ApiClient
         public static void ResetLocalApi() => File.Delete("/var/lib/seldelor/ABBY.db");
 
         /// <summary>
+        /// Runs SQL on the hosted API's database, for rows no route writes (phidgets, their style types, response types).
+        /// </summary>
+        public static void LocalApiSql(string sql)
+        {
+            new SELDELOR.ZALVELIX.ApiClient.Clients.KioskLocalClient().Get(); // the API creates the database first
+            var factory = System.Data.Common.DbProviderFactories.GetFactory("System.Data.SQLite");
+            using (var connection = factory.CreateConnection())
+            {
+                connection.ConnectionString = "Data Source=/var/lib/seldelor/ABBY.db";
+                connection.Open();
+                using (var command = connection.CreateCommand())
+                {
+                    command.CommandText = sql;
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        /// <summary>
         /// Restarts the cloud stand-in over the sample data, this machine registered as kiosk 7; returns the data file.
         /// </summary>
         public static string StartCloud(Action<JObject> editSyncData = null)

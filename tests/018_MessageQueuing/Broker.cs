@@ -20,6 +20,22 @@ namespace SELDELOR.Tests.MessageQueuing
             return body;
         }
 
+        /// <summary>
+        /// The body of the next message to arrive on the queue within the time given, or null.
+        /// </summary>
+        public static string Next(string queueName, int milliseconds = 5000)
+        {
+            for (var waited = 0; waited < milliseconds; waited += 50)
+            {
+                var body = Take(queueName);
+                if (body != null) return body;
+                System.Threading.Thread.Sleep(50);
+            }
+            return null;
+        }
+
+        public static void Publish(string queueName, string body) => Use(model => model.BasicPublish(string.Empty, queueName, null, Encoding.UTF8.GetBytes(body)));
+
         public static void Use(System.Action<IModel> action)
         {
             using (var connection = new ConnectionFactory().CreateConnection())

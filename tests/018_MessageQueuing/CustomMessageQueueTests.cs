@@ -9,12 +9,12 @@ namespace SELDELOR.Tests.MessageQueuing
         [Fact]
         public void Send_ReachesTheCallbackOfAnotherQueueObjectOnTheSameQueue()
         {
-            Broker.Purge(@"private$\display");
+            Broker.Purge(@"private$\fromstateenginedisplay");
             var received = new BlockingCollectionOfBodies();
-            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.Display, MessageReceivedCallback = (source, e) => received.Add(e.MessageBody) });
+            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.FromStateEngineDisplay, MessageReceivedCallback = (source, e) => received.Add(e.MessageBody) });
 
-            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.Display }).Send("{\"IsActive\":true}");
-            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.Display }).Send("second");
+            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.FromStateEngineDisplay }).Send("{\"IsActive\":true}");
+            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.FromStateEngineDisplay }).Send("second");
 
             Assert.Equal("{\"IsActive\":true}", received.Take());
             Assert.Equal("second", received.Take());

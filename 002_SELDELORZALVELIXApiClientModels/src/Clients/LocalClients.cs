@@ -115,4 +115,14 @@ namespace SELDELOR.ZALVELIX.ApiClient.Clients
     {
         public bool Post(SyncEventLog eventLog) => WriteNew("api/SyncEventLogs", eventLog, out _);
     }
+
+    public interface IConfigsClient
+    {
+        Config GetActiveDetails();
+    }
+
+    public class ConfigsClient : ClientBase, IConfigsClient
+    {
+        public Config GetActiveDetails() => Get<Config>("api/Configs/active/details");
+    }
 }

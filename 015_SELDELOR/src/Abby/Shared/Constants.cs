@@ -83,10 +83,10 @@ namespace SELDELOR.Abby.Shared
     /// The steps rise by 200 each, except the last, which is 999 rather than 1000.
     /// </summary>
     public enum RotationSensorStep : int {
-        Value1 = 200,
-        Value2 = 400,
-        Value3 = 600,
-        Value4 = 800,
-        Value5 = 999
+        Step0 = 200,
+        Step1 = 400,
+        Step2 = 600,
+        Step3 = 800,
+        StepMax = 999
     }
 }

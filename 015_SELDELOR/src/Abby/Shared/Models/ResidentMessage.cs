@@ -17,5 +17,6 @@ namespace SELDELOR.Abby.Shared.Models
         public int LanguageId { get; set; }
         public string ProfilePicture { get; set; }
         public bool IsSimulated { get; set; }
+        public string UWBTagId { get; set; }
     }
 }
