@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Installs what the builds, tests and runs need on a fresh Debian machine (as root), and the kiosk's folders.
 set -e
-pkgs="mono-complete mono-fastcgi-server4 nginx-light rabbitmq-server curl sqlite3"
+pkgs="mono-complete mono-fastcgi-server4 nginx-light rabbitmq-server curl sqlite3 xvfb xauth"
 if ! dpkg -s $pkgs >/dev/null 2>&1; then
   apt-get update -qq
   DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $pkgs >/dev/null

@@ -8,7 +8,7 @@ using SELDELOR.ZALVELIX.MessageQueuing;
 using SELDELOR.ZALVELIX.Shared.Models;
 using SELDELOR.Abby.SystemEventLogging;
 using SELDELOR.ZALVELIX.TokenGeneration;
-using SELDELOR.ZALVELIX.UpdateInstaller.Helpers;
+using SELDELOR.ZALVELIX.MediaSync.Helpers;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 

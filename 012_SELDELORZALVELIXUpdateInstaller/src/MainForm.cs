@@ -11,7 +11,7 @@ using SELDELOR.ZALVELIX.ApiClient.Clients;
 using SELDELOR.ZALVELIX.ApiClient.Models;
 using SELDELOR.Abby.SystemEventLogging;
 using SELDELOR.ZALVELIX.TokenGeneration;
-using SELDELOR.ZALVELIX.UpdateInstaller.Helpers;
+using SELDELOR.ZALVELIX.MediaSync.Helpers;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 

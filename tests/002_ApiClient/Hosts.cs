@@ -43,12 +43,20 @@ namespace SELDELOR.Tests.ApiClient
         /// </summary>
         public static string StartCloud(Action<JObject> editSyncData = null)
         {
-            _cloud?.Dispose();
             var file = Path.Combine(Path.GetTempPath(), "seldelor-cloud-test.json");
             var data = JObject.Parse(File.ReadAllText(Path.Combine(TestEnvironment.RepositoryRoot, "stubs", "CloudApi", "cloud-data.json")));
             data["kiosks"][0]["machineName"] = Environment.MachineName;
             editSyncData?.Invoke((JObject)data["kiosks"][0]["sync"]);
             File.WriteAllText(file, data.ToString());
+            return StartCloud(file);
+        }
+
+        /// <summary>
+        /// Restarts the cloud stand-in over the data file given.
+        /// </summary>
+        public static string StartCloud(string file)
+        {
+            _cloud?.Dispose();
             _cloud = new CloudApiServer(CloudUrl, file);
             return file;
         }

@@ -37,5 +37,10 @@ namespace SELDELOR.ZALVELIX.MediaSync.Helpers
                 return ex.Message;
             }
         }
+
+        public bool Exists(string containerName, string blobName)
+        {
+            return new BlobContainerClient(_connectionString, containerName).GetBlobClient(blobName).Exists().Value;
+        }
     }
 }
