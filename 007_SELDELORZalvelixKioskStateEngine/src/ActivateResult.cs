@@ -1,3 +1,5 @@
+using SELDELOR.ZALVELIX.Display.Shared.Models;
+
 namespace SELDELOR.Zalvelix.Kiosk.StateEngine
 {
     /// <summary>

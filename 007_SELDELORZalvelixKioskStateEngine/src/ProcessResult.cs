@@ -1,4 +1,4 @@
-using SELDELOR.Zalvelix.Kiosk.Shared.Models;
+using SELDELOR.ZALVELIX.Display.Shared.Models;
 
 namespace SELDELOR.Zalvelix.Kiosk.StateEngine
 {

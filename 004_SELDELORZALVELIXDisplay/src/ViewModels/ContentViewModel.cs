@@ -499,7 +499,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
             ITextResourcesClient textResources = new TextResourcesClient();
             // A new client is created per call. The fixed text is used when the resource or its
             // Text is null.
-            return textResources.GetByType((short)TextResourceTypeId.KioskProfileLabel)?.Text ?? "Community Playlist";
+            return textResources.GetByType((short)SELDELOR.Abby.Shared.TextResourceTypeId.KioskPlaylistLabel)?.Text ?? "Community Playlist";
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ using Prism.Services.Dialogs;
 
 namespace SELDELOR.ZALVELIX.Display.ViewModels
 {
-    public class ZalvelixViewManager : IZalvelixViewManager
+    public class ZalvelixViewManager : IAbbyViewManager
     {
         private readonly IContainerProvider _containerProvider;
         private readonly IRegionManager _regionManager;
@@ -25,7 +25,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
         /// nextState must not be null: a null is stored as the region context before the mode check
         /// throws.
         /// </summary>
-        public void ChangeState(IZalvelixDisplayState nextState)
+        public void ChangeState(IAbbyDisplayState nextState)
         {
             // Set before branching, so the region holds the new state in every mode, including
             // screensaver.
