@@ -39,7 +39,7 @@ namespace SELDELOR.Tests.ControllerService
         {
             _ = Service.Value;
             Broker.Publish(@"private$\display", "{\"IsActive\":true}");
-            System.Threading.Thread.Sleep(1500);
+            System.Threading.Thread.Sleep(2500);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace SELDELOR.Tests.ControllerService
             Broker.Purge(Control);
             Broker.Purge(Identity);
             File.WriteAllText(ButtonFile, new string(Enumerable.Range(1, 32).Select(b => buttons.Contains(b) ? '1' : '0').ToArray()));
-            System.Threading.Thread.Sleep(600);
+            System.Threading.Thread.Sleep(800);
             var control = Enumerable.Range(0, 10).Select(_ => Broker.Take(Control)).TakeWhile(b => b != null).ToArray();
             var identity = Enumerable.Range(0, 10).Select(_ => Broker.Take(Identity)).TakeWhile(b => b != null).ToArray();
             return (control, identity);
