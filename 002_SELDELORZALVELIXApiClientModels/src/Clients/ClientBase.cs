@@ -65,33 +65,26 @@ namespace SELDELOR.ZALVELIX.ApiClient.Clients
         }
 
         /// <summary>
-        /// A local write: null when it went through, else the error the API or the transport gave.
+        /// A local write: null when it went through, else the error the API answered or the failure's cause.
         /// </summary>
-        protected string Write(HttpMethod method, string route, object body, out string result)
+        protected string Write(HttpMethod method, string route, object body = null)
         {
             try
             {
-                result = Send<string>(method, route, body);
-                return null;
+                return Send<string>(method, route, body);
             }
             catch (ApplicationException ex)
             {
-                result = null;
                 return ex.InnerException?.Message ?? ex.Message;
             }
         }
 
-        protected string Write(HttpMethod method, string route, object body = null)
-        {
-            var error = Write(method, route, body, out var result);
-            return string.IsNullOrEmpty(error) ? result : error;
-        }
-
+        /// <summary>
+        /// A local post that answers the new record's id: true with that id, else false and -1.
+        /// </summary>
         protected bool WriteNew(string route, object body, out int newId)
         {
-            newId = -1;
-            if (Write(HttpMethod.Post, route, body, out var result) != null) return false;
-            newId = int.Parse(result);
+            newId = int.TryParse(Write(HttpMethod.Post, route, body), out var id) ? id : -1;
             return newId > 0;
         }
     }
