@@ -3,4 +3,5 @@
 set -e
 cd "$(dirname "$0")/.."
 bash host/rabbitmq.sh
-csharp -r:RabbitMQ.Client -r:018_SELDELORZALVELIXMessageQueuing/bin/Debug/net48/SELDELOR.ZALVELIX.MessageQueuing.dll host/create-queues.cs
+bin=018_SELDELORZALVELIXMessageQueuing/bin/Debug/net48
+csharp -r:$bin/RabbitMQ.Client.dll -r:$bin/SELDELOR.ZALVELIX.MessageQueuing.dll host/create-queues.cs

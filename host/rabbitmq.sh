@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
-# Starts a RabbitMQ broker on loopback in a scratch folder (the MSMQ stand-in: Mono's System.Messaging talks to it
-# with MONO_MESSAGING_PROVIDER=rabbitmq). The server script runs as the rabbitmq user, so its folders must be writable by it.
+# Starts a RabbitMQ broker on loopback in a scratch folder (the MSMQ stand-in: CustomMessageQueue, part 018, talks to
+# it through the RabbitMQ.Client package). The server script runs as the rabbitmq user, so its folders must be writable by it.
 set -e
 base=${1:-/tmp/rabbitmq}
 mkdir -p "$base/mnesia" "$base/log" && echo "[]." > "$base/plugins" && chmod -R 777 "$base"

@@ -20,7 +20,7 @@ namespace SELDELOR.ZALVELIX.MessageQueuing
 
     /// <summary>
     /// A private queue carrying string bodies, on the broker that stands in for MSMQ here. It speaks to the broker
-    /// through RabbitMQ.Client, the client Mono's System.Messaging uses: that System.Messaging knows only the queues
+    /// through the RabbitMQ.Client package: Mono's own System.Messaging, over the same broker, knows only the queues
     /// its own process created, and its pooled connections keep a program that sent a message from ever exiting.
     /// Given a callback, it consumes the queue and hands each message's body to the callback; the consumer, held by
     /// its connection, keeps the object alive, so callers may drop it.
@@ -37,9 +37,9 @@ namespace SELDELOR.ZALVELIX.MessageQueuing
             if (_messageReceivedCallback == null) return;
 
             var model = new ConnectionFactory().CreateConnection().CreateModel();
-            var consumer = new EventingBasicConsumer();
-            consumer.Received += (sender, e) => _messageReceivedCallback(this, new MessageEventArgs { MessageBody = Encoding.UTF8.GetString(e.Body) });
-            model.BasicConsume(_queueName, true, null, consumer);
+            var consumer = new EventingBasicConsumer(model);
+            consumer.Received += (sender, e) => _messageReceivedCallback(this, new MessageEventArgs { MessageBody = Encoding.UTF8.GetString(e.Body.ToArray()) });
+            model.BasicConsume(_queueName, true, consumer);
         }
 
         public void Send(string messageBody)
@@ -74,7 +74,7 @@ namespace SELDELOR.ZALVELIX.MessageQueuing
             {
                 try
                 {
-                    model.QueueDeclare(queueName, true, false, false, false, false, null);
+                    model.QueueDeclarePassive(queueName);
                     return true;
                 }
                 catch (OperationInterruptedException)

@@ -8,7 +8,7 @@ namespace SELDELOR.Tests.MessageQueuing
     /// </summary>
     public static class Broker
     {
-        public static void Purge(string queueName) => Use(model => model.QueuePurge(queueName, false));
+        public static void Purge(string queueName) => Use(model => model.QueuePurge(queueName));
 
         /// <summary>
         /// The body of the next message on the queue, or null.
@@ -16,7 +16,7 @@ namespace SELDELOR.Tests.MessageQueuing
         public static string Take(string queueName)
         {
             string body = null;
-            Use(model => { var result = model.BasicGet(queueName, true); body = result == null ? null : Encoding.UTF8.GetString(result.Body); });
+            Use(model => { var result = model.BasicGet(queueName, true); body = result == null ? null : Encoding.UTF8.GetString(result.Body.ToArray()); });
             return body;
         }
 

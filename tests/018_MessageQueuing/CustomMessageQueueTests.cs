@@ -24,14 +24,14 @@ namespace SELDELOR.Tests.MessageQueuing
         public void AllQueuesInstalled_IsFalseWhileOneQueueIsMissing()
         {
             Assert.True(CustomMessageQueue.AllQueuesInstalled());
-            Broker.Use(model => model.QueueDelete(@"private$\updater", false, false, false));
+            Broker.Use(model => model.QueueDelete(@"private$\updater", false, false));
             try
             {
                 Assert.False(CustomMessageQueue.AllQueuesInstalled());
             }
             finally
             {
-                Broker.Use(model => model.QueueDeclare(@"private$\updater", false));
+                Broker.Use(model => model.QueueDeclare(@"private$\updater", false, false, false, null));
             }
             Assert.True(CustomMessageQueue.AllQueuesInstalled());
         }
