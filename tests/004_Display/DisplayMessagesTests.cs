@@ -21,12 +21,14 @@ namespace SELDELOR.Tests.Display
         }
 
         [Fact]
-        public void ContentMessage_FromTheStateEngineQueue_IsReadWithTheDisplaysOptions()
+        public void ContentMessage_FromTheStateEngineQueue_IsReadWithTheDisplaysOptionsAndHandsTheCaregiverContentOnAsItCame()
         {
-            var message = JsonSerializer.Deserialize<ContentMessage>("{\"displayContentType\":3,\"SensorValue\":600,\"SensorChangeType\":1,\"CaregiverResidentContent\":{}}", DisplayOptions);
+            const string content = "{\"residentId\":12,\"name\":\"Ada Moore\",\"media\":[{\"id\":103,\"title\":\"Wedding day\"}]}";
+            var message = JsonSerializer.Deserialize<ContentMessage>("{\"displayContentType\":3,\"SensorValue\":600,\"SensorChangeType\":1,\"CaregiverResidentContent\":" + content + "}", DisplayOptions);
 
             Assert.Equal((DisplayContentType.NavigationOverlay, 600, SensorChangeType.Decrease), (message.DisplayContentType, message.SensorValue, message.SensorChangeType));
-            Assert.NotNull(message.CaregiverResidentContent);
+            // What LoadCaregiverResidentContent hands to the page's loadResidentContent.
+            Assert.Equal(content, JsonSerializer.Serialize(message.CaregiverResidentContent, DisplayOptions));
         }
 
         [Fact]

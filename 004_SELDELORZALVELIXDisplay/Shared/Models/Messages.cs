@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
 namespace SELDELOR.ZALVELIX.Display.Shared.Models
 {
     /// <summary>
@@ -16,6 +20,8 @@ namespace SELDELOR.ZALVELIX.Display.Shared.Models
     /// </summary>
     public class CaregiverContent
     {
+        [JsonExtensionData]
+        public Dictionary<string, JsonElement> Content { get; set; }
     }
 
     /// <summary>

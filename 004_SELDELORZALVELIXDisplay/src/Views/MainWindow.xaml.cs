@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace SELDELOR.ZALVELIX.Display
+namespace SELDELOR.ZALVELIX.Display.Views
 {
     public partial class MainWindow : Window
     {
