@@ -29,14 +29,6 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
         }
 
         /// <summary>
-        /// A view reused in place reads the display state anew.
-        /// </summary>
-        public virtual void ReActivate()
-        {
-            RefreshDisplayState();
-        }
-
-        /// <summary>
         /// Hands a page event, and what it means in caregiver mode (null otherwise), to the state engine.
         /// </summary>
         protected void SendStateEngineMessage(JavascriptEventMessage eventMessage, CaregiverMessage caregiverMessage)
