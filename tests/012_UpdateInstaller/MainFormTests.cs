@@ -47,6 +47,7 @@ namespace SELDELOR.Tests.UpdateInstaller
                     container.GetBlobClient(blob).Upload(zip);
                 }
             }
+            Directory.CreateDirectory(Path.GetDirectoryName(Marks));
             File.Delete(Marks);
             Environment.SetEnvironmentVariable("PATH", Path.Combine(TestEnvironment.RepositoryRoot, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
 
