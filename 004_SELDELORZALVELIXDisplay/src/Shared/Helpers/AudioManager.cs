@@ -1,5 +1,5 @@
 using System;
-using System.Runtime.InteropServices;
+using NAudio.CoreAudioApi;
 
 namespace SELDELOR.ZALVELIX.Display.Shared.Helpers
 {
@@ -13,17 +13,8 @@ namespace SELDELOR.ZALVELIX.Display.Shared.Helpers
         /// </summary>
         public static float GetMasterVolume()
         {
-            var volume = GetEndpointVolume();
-            if (volume == null) return -1;
-            try
-            {
-                Marshal.ThrowExceptionForHR(volume.GetMasterVolumeLevelScalar(out var level));
-                return level * 100;
-            }
-            finally
-            {
-                Marshal.ReleaseComObject(volume);
-            }
+            using (var device = GetDefaultDevice())
+                return device == null ? -1 : device.AudioEndpointVolume.MasterVolumeLevelScalar * 100;
         }
 
         /// <summary>
@@ -31,71 +22,25 @@ namespace SELDELOR.ZALVELIX.Display.Shared.Helpers
         /// </summary>
         public static void StepMasterVolume(float stepAmount)
         {
-            var volume = GetEndpointVolume();
-            if (volume == null) return;
-            try
+            using (var device = GetDefaultDevice())
             {
-                Marshal.ThrowExceptionForHR(volume.GetMasterVolumeLevelScalar(out var level));
-                var newLevel = Math.Max(0, Math.Min(1, level + stepAmount / 100));
-                Marshal.ThrowExceptionForHR(volume.SetMasterVolumeLevelScalar(newLevel, Guid.Empty));
-            }
-            finally
-            {
-                Marshal.ReleaseComObject(volume);
+                if (device == null) return;
+                var volume = device.AudioEndpointVolume;
+                volume.MasterVolumeLevelScalar = Math.Max(0, Math.Min(1, volume.MasterVolumeLevelScalar + stepAmount / 100));
             }
         }
 
-        private static IAudioEndpointVolume GetEndpointVolume()
+        private static MMDevice GetDefaultDevice()
         {
-            IMMDeviceEnumerator enumerator = null;
-            IMMDevice device = null;
             try
             {
-                enumerator = (IMMDeviceEnumerator)new MMDeviceEnumerator();
-                Marshal.ThrowExceptionForHR(enumerator.GetDefaultAudioEndpoint(0 /* render */, 1 /* multimedia */, out device));
-                var iid = typeof(IAudioEndpointVolume).GUID;
-                Marshal.ThrowExceptionForHR(device.Activate(ref iid, 23 /* CLSCTX_ALL */, IntPtr.Zero, out var endpointVolume));
-                return (IAudioEndpointVolume)endpointVolume;
+                using (var enumerator = new MMDeviceEnumerator())
+                    return enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
             }
             catch (Exception)
             {
                 return null;
             }
-            finally
-            {
-                if (device != null) Marshal.ReleaseComObject(device);
-                if (enumerator != null) Marshal.ReleaseComObject(enumerator);
-            }
-        }
-
-        [ComImport, Guid("BCDE0395-E52F-467C-8E3D-C4579291692E")]
-        private class MMDeviceEnumerator
-        {
-        }
-
-        [ComImport, Guid("A95664D2-9614-4F35-A746-DE8DB63617E6"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        private interface IMMDeviceEnumerator
-        {
-            int NotImpl1();
-            int GetDefaultAudioEndpoint(int dataFlow, int role, out IMMDevice device);
-        }
-
-        [ComImport, Guid("D666063F-1587-4E43-81F1-B948E807363F"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        private interface IMMDevice
-        {
-            int Activate(ref Guid iid, int clsCtx, IntPtr activationParams, [MarshalAs(UnmanagedType.IUnknown)] out object endpointVolume);
-        }
-
-        [ComImport, Guid("5CDF2C82-841E-4546-9722-0CF74078229A"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-        private interface IAudioEndpointVolume
-        {
-            int NotImpl1();
-            int NotImpl2();
-            int GetChannelCount(out int channelCount);
-            int SetMasterVolumeLevel(float levelDb, Guid eventContext);
-            int SetMasterVolumeLevelScalar(float level, Guid eventContext);
-            int GetMasterVolumeLevel(out float levelDb);
-            int GetMasterVolumeLevelScalar(out float level);
         }
     }
 }
