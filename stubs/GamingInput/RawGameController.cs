@@ -18,7 +18,6 @@ namespace Windows.Gaming.Input
     public class RawGameController
     {
         private static readonly RawGameController Connected = new RawGameController();
-        private static EventHandler<RawGameController> _added;
 
         private RawGameController()
         {
@@ -28,10 +27,11 @@ namespace Windows.Gaming.Input
         {
             add
             {
-                _added += value;
                 if (File.Exists(ButtonFile)) value(null, Connected);
             }
-            remove => _added -= value;
+            remove
+            {
+            }
         }
 
         public static event EventHandler<RawGameController> RawGameControllerRemoved;
