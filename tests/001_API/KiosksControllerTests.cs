@@ -19,5 +19,17 @@ namespace SELDELOR.Tests.Api
             Assert.Equal(("Kiosk 22", 22, 77, "Elm House", "abc"), ((string)kiosk["name"], (int)kiosk["kioskId"], (int)kiosk["hubSerialNumber"], (string)kiosk["facility"], (string)kiosk["accessToken"]));
             Assert.Equal(new[] { "T1", "T2" }, kiosk["kioskTagIds"].Select(t => (string)t["tagId"]));
         }
+
+        [Fact]
+        public void Put_ThatFailsReturnsItsErrorAndKeepsTheStoredTags()
+        {
+            TestEnvironment.ResetDatabase();
+            LocalApi.Send(HttpMethod.Put, "api/kiosks", new { Name = "Kiosk 22", KioskTagIds = new[] { new { TagId = "T1" } } });
+
+            var error = LocalApi.Send(HttpMethod.Put, "api/kiosks", new { Name = "Kiosk 23" });
+
+            Assert.False(string.IsNullOrEmpty((string)error));
+            Assert.Equal(new[] { "T1" }, LocalApi.Get("api/kiosks")["kioskTagIds"].Select(t => (string)t["tagId"]));
+        }
     }
 }

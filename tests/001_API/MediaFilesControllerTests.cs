@@ -27,6 +27,11 @@ namespace SELDELOR.Tests.Api
             Assert.Equal(new[] { photo }, LocalApi.Get("api/MediaFiles/ids/path/4?filename=me.jpg&isResident=true").Select(i => (int)i));
             Assert.Equal(1, (int)LocalApi.Get("api/MediaFiles/responsetype/1?filename=song.mp3").Single()["mediaPathTypeId"]);
 
+            var other = (int)LocalApi.Send(HttpMethod.Post, "api/Residents", new { Id = 13, FirstName = "Bob", LastName = "Smith" });
+            var otherPhoto = (int)LocalApi.Send(HttpMethod.Post, "api/MediaFiles", new { ResidentId = other, MediaPathTypeId = 4, ResponseTypeId = 1, Filename = "me.jpg", Title = "Bob" });
+            Assert.Equal(otherPhoto, (int)LocalApi.Get($"api/MediaFiles/deleted/resident/{other}/path/4/response/1?filename=me.jpg")["id"]);
+            LocalApi.Send(HttpMethod.Delete, $"api/MediaFiles/{otherPhoto}?isResident=true");
+
             LocalApi.Send(HttpMethod.Delete, $"api/MediaFiles/{photo}?isResident=true");
             Assert.Single(LocalApi.Get("api/MediaFiles/base/combined"));
         }
@@ -41,10 +46,13 @@ namespace SELDELOR.Tests.Api
             Directory.CreateDirectory(folder);
             File.WriteAllBytes(Path.Combine(folder, "tune.mp3"), new byte[] { 1, 2, 3, 4 });
 
-            var response = LocalApi.Raw($"api/audio/file/{id}/resident/0");
+            using (File.Open(Path.Combine(folder, "tune.mp3"), FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                var response = LocalApi.Raw($"api/audio/file/{id}/resident/0");
 
-            Assert.Equal("audio/mp3", response.Content.Headers.ContentType.MediaType);
-            Assert.Equal(new byte[] { 1, 2, 3, 4 }, response.Content.ReadAsByteArrayAsync().Result);
+                Assert.Equal("audio/mp3", response.Content.Headers.ContentType.MediaType);
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, response.Content.ReadAsByteArrayAsync().Result);
+            }
         }
     }
 }

@@ -24,8 +24,6 @@ namespace SELDELOR.Abby.API.Services
             try
             {
                 await Task.Run(() => {
-                    // AsEnumerable defers the query, so it runs against the database only when the
-                    // returned sequence is enumerated, which happens outside Task.Run.
                     var events =  Context.ActivityEventLog
                         .Include(el => el.Resident)
                         .Include(el => el.ConfigDetail)
@@ -34,9 +32,7 @@ namespace SELDELOR.Abby.API.Services
                         .Include(el => el.ConfigDetail.ResponseType.ResponseTypeCategory)
                         .AsEnumerable();
 
-                    // Select is also deferred: GetModel runs once per enumeration, and again on
-                    // every further enumeration of the result.
-                    models = events.Select(el => GetModel(el));
+                    models = events.Select(el => GetModel(el)).ToList();
                 });            
             }
             catch (ApplicationException ex)
@@ -89,9 +85,7 @@ namespace SELDELOR.Abby.API.Services
 
             try
             {
-                // A null provider means the current culture supplies the separator, so "/" follows
-                // that culture's date separator.
-                dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", null);
+                dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 // The window covers the whole day from midnight to the next midnight, for example
                 // 03/15 00:00 to 03/16 00:00.
                 dateTo = dateFrom.AddDays(1);
@@ -104,7 +98,7 @@ namespace SELDELOR.Abby.API.Services
                         .Include(el => el.ConfigDetail.ControlType)
                         .Include(el => el.ConfigDetail.ResponseType)
                         .Include(el => el.ConfigDetail.ResponseType.ResponseTypeCategory)
-                        .Where(el => el.DateEntry > dateFrom && el.DateEntry < dateTo)
+                        .Where(el => el.DateEntry >= dateFrom && el.DateEntry < dateTo)
                         .OrderBy(o => o.DateEntry)
                         .AsEnumerable();
 
@@ -121,7 +115,7 @@ namespace SELDELOR.Abby.API.Services
 
         public async Task<int> Post(ActivityEventLog eventLog)
         {
-            // -1 reaches the caller only when the insert failed with an ApplicationException.
+            // -1 reaches the caller only when the insert failed with an exception.
             int newId = -1;
 
             try
@@ -135,7 +129,7 @@ namespace SELDELOR.Abby.API.Services
                 // After SaveChangesAsync, EF has filled in the database-generated key.
                 newId = eventLog.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ActivityEventLogService.Post", ex);
             }
@@ -161,7 +155,7 @@ namespace SELDELOR.Abby.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ActivityEventLogService.Put", ex);
@@ -184,7 +178,7 @@ namespace SELDELOR.Abby.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ActivityEventLogService.Delete", ex);
@@ -199,16 +193,14 @@ namespace SELDELOR.Abby.API.Services
 
             try
             {
-                var events = Context.ActivityEventLog.Where(el => el.ResidentId == residentId);
-                // Each event is saved on its own, so a failure part way leaves the earlier deletes
-                // committed.
+                var events = Context.ActivityEventLog.Where(el => el.ResidentId == residentId).ToList();
                 foreach(var eventLog in events)
                 {
                     Context.ActivityEventLog.Remove(eventLog);
-                    await Context.SaveChangesAsync();
                 }
+                await Context.SaveChangesAsync();
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ActivityEventLogService.DeleteForResident", ex);
@@ -227,7 +219,7 @@ namespace SELDELOR.Abby.API.Services
             var model = new ActivityEventLogModel()
             { 
                 Id = el.Id,
-                ConfigDetailId = el.ConfigDetail.ConfigId,
+                ConfigDetailId = el.ConfigDetailId,
                 Date = string.Format("{0:D}", el.DateEntry),
                 Time = string.Format("{0:T}", el.DateEntry),
                 Resident = el.Resident != null ? el.Resident.FirstName + " " + el.Resident.LastName : "N/A",

@@ -98,7 +98,7 @@ namespace SELDELOR.Abby.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("AmbientInvitationService.Put", ex);
@@ -120,7 +120,7 @@ namespace SELDELOR.Abby.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("AmbientInvitationService.Delete", ex);

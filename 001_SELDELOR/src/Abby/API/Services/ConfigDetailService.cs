@@ -75,7 +75,7 @@ namespace SELDELOR.Abby.API.Services
 
                 newId = detail.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ConfigDetailService.Post", ex);
             }
@@ -101,7 +101,7 @@ namespace SELDELOR.Abby.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ConfigDetailService.Put", ex);
@@ -123,7 +123,7 @@ namespace SELDELOR.Abby.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ConfigDetailService.Delete", ex);

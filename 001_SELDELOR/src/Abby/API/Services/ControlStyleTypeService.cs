@@ -6,18 +6,6 @@ using System.Threading.Tasks;
 
 namespace SELDELOR.Abby.API.Services
 {
-	/// <summary>
-	/// Create, read, update and delete for control style types.
-	/// </summary>
-	public interface IControlStyleTypeService
-	{
-		Task<IEnumerable<ControlStyleType>> GetAll();
-		Task<ControlStyleType> GetById(int id);
-		Task<int> Post(ControlStyleType control);
-		Task<string> Put(int id, ControlStyleType control);
-		Task<string> Delete(int id);
-	}
-
 	public class ControlStyleTypeService : ServiceBase, IControlStyleTypeService
 	{
 		public ControlStyleTypeService(AbbyContext context) : base(context) { }
@@ -67,14 +55,14 @@ namespace SELDELOR.Abby.API.Services
 		/// </summary>
 		public async Task<int> Post(ControlStyleType styleType)
 		{
-			int newId = 1;
+			int newId = -1;
 			try
 			{
 				Context.ControlStyleType.Add(styleType);
 				await Context.SaveChangesAsync();
 				newId = styleType.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("ControlStyleTypeService.Post", ex);
 			}
@@ -98,7 +86,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				// Prefers the inner exception's message, which usually carries the database error.
 				errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -124,7 +112,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ControlStyleTypeService.Delete", ex);

@@ -61,8 +61,7 @@ namespace SELDELOR.Abby.API.Services
 		}
 
 		/// <summary>
-		/// Returns the id assigned by SaveChangesAsync, or -1 if the save throws an
-		/// ApplicationException.
+		/// Returns the id assigned by SaveChangesAsync, or -1 if the save throws.
 		/// </summary>
 		public async Task<int> Post(ControlType control)
 		{
@@ -73,7 +72,7 @@ namespace SELDELOR.Abby.API.Services
 				await Context.SaveChangesAsync();
 				newId = control.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("ControlTypeService.Post", ex);
 			}
@@ -97,7 +96,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				// Prefers the inner exception's message, which usually carries the database error.
 				errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -123,7 +122,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ControlTypeService.Delete", ex);

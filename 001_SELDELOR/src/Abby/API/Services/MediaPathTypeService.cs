@@ -8,20 +8,6 @@ using System.Threading.Tasks;
 
 namespace SELDELOR.Abby.API.Services
 {
-	/// <summary>
-	/// Service over the media path type rows and their category.
-	/// </summary>
-	public interface IMediaPathTypeService
-	{
-		Task<IEnumerable<MediaPathType>> GetAll();
-		Task<MediaPathType> GetById(int id);
-		Task<IEnumerable<MediaPathType>> GetBySystem(bool isSystem);
-		Task<int> Post(MediaPathType control);
-		Task<string> Put(int id, MediaPathType control);
-		Task<string> UpdateDescriptions(MediaPathTypeDescription[] descriptions);
-		Task<string> Delete(int id);
-	}
-
 	public class MediaPathTypeService : ServiceBase, IMediaPathTypeService
 	{
 		public MediaPathTypeService(AbbyContext context) : base(context) { }
@@ -94,8 +80,7 @@ namespace SELDELOR.Abby.API.Services
 		}
 
 		/// <summary>
-		/// Returns the id the database gave the new row. Returns -1 if saving throws an
-		/// ApplicationException.
+		/// Returns the id the database gave the new row. Returns -1 if saving throws.
 		/// </summary>
 		public async Task<int> Post(MediaPathType pathType)
 		{
@@ -107,7 +92,7 @@ namespace SELDELOR.Abby.API.Services
 				// Id is filled in by SaveChangesAsync, so it must be read after the save.
 				newId = pathType.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("MediaPathTypeService.Post", ex);
 			}
@@ -132,7 +117,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				// Prefers the inner exception's message, which usually carries the database error.
 				errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -168,7 +153,7 @@ namespace SELDELOR.Abby.API.Services
 					}
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("MediaPathTypeService.PutDescriptions", ex);
@@ -193,7 +178,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("MediaPathTypeService.Delete", ex);

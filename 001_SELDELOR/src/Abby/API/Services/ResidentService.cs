@@ -105,7 +105,7 @@ namespace SELDELOR.Abby.API.Services
 
 		/// <summary>
 		/// Sets both timestamps to the same local time before insert. Returns the new id, or -1 on
-		/// an ApplicationException.
+		/// an exception.
 		/// </summary>
 		public async Task<int> Post(Resident resident)
 		{
@@ -118,7 +118,7 @@ namespace SELDELOR.Abby.API.Services
 				await Context.SaveChangesAsync();
 				newId = resident.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("ResidentService.Post", ex);
 			}
@@ -151,7 +151,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				// Prefers the inner exception's message, which usually carries the database error.
 				errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -178,7 +178,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ResidentService.Delete", ex);

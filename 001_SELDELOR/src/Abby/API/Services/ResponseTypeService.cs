@@ -123,7 +123,7 @@ namespace SELDELOR.Abby.API.Services
 		}
 
 		/// <summary>
-		/// Returns the id assigned by SaveChangesAsync, or -1 if an ApplicationException is thrown.
+		/// Returns the id assigned by SaveChangesAsync, or -1 if an exception is thrown.
 		/// </summary>
 		public async Task<int> Post(ResponseType responseType)
 		{
@@ -135,7 +135,7 @@ namespace SELDELOR.Abby.API.Services
 				await Context.SaveChangesAsync();
 				newId = responseType.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("ResponseTypeService.Post", ex);
 			}
@@ -159,7 +159,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				// Prefers the inner exception's message, which usually carries the database error.
 				errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -185,7 +185,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ResponseTypeService.Delete", ex);

@@ -58,7 +58,7 @@ namespace SELDELOR.Abby.API.Services
 		}
 
 		/// <summary>
-		/// Returns the id the database assigned, or -1 if an ApplicationException is thrown.
+		/// Returns the id the database assigned, or -1 if an exception is thrown.
 		/// </summary>
 		public async Task<int> Post(Role role)
 		{
@@ -69,7 +69,7 @@ namespace SELDELOR.Abby.API.Services
 				await Context.SaveChangesAsync();
 				newId = role.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("RoleService.Post", ex);
 			}
@@ -93,7 +93,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				// Prefers the inner exception's message, which usually carries the database error.
 				errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -119,7 +119,7 @@ namespace SELDELOR.Abby.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("RoleService.Delete", ex);

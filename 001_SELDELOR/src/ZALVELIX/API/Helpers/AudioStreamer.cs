@@ -22,7 +22,7 @@ namespace SELDELOR.ZALVELIX.API.Helpers
             {
                 var buffer = new byte[65536];
 
-                using (var file = File.Open(_filepath, FileMode.Open, FileAccess.Read))
+                using (var file = File.Open(_filepath, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     var length = 5000000;
                     if (file.Length < 5000000)

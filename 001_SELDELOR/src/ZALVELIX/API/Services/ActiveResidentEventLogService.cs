@@ -82,18 +82,15 @@ namespace SELDELOR.ZALVELIX.API.Services
             IEnumerable<EventLogModel> models = null;
             try
             {
-                // A null format provider means the current culture is used when parsing.
-                var dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", null);
+                var dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 var dateTo = dateFrom.AddDays(1);
 
                 await Task.Run(() =>
                 {
-                    // Both bounds are exclusive, so an entry stamped exactly at midnight that
-                    // starts the day is left out; e.g. 03/15 covers after 03/15 00:00 and before
-                    // 03/16 00:00.
+                    // e.g. 03/15 covers 03/15 00:00 up to, not including, 03/16 00:00.
                     var entities = Context.ActiveResidentEventLog
                         .Include(a => a.Resident)
-                        .Where(el => el.DateEntry > dateFrom && el.DateEntry < dateTo)
+                        .Where(el => el.DateEntry >= dateFrom && el.DateEntry < dateTo)
                         .AsEnumerable()
                         .OrderBy(o => o.DateEntry);
 
@@ -109,7 +106,7 @@ namespace SELDELOR.ZALVELIX.API.Services
         }
 
         /// <summary>
-        /// Returns the new Id set by SaveChanges, or -1 when an ApplicationException is caught.
+        /// Returns the new Id set by SaveChanges, or -1 when an exception is caught.
         /// </summary>
         public async Task<int> Post(ActiveResidentEventLog eventLog)
         {
@@ -121,7 +118,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 await Context.SaveChangesAsync();
                 newId = eventLog.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ActiveResidentEventLogService.Post", ex);
             }
@@ -148,7 +145,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // Returns the inner message when there is one, so callers see the root error text;
                 // null means success.
@@ -172,7 +169,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ActiveResidentEventLogService.Delete", ex);
@@ -198,7 +195,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ActiveResidentEventLogService.DeleteForResident", ex);

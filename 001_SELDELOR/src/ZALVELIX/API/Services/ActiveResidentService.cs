@@ -51,7 +51,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 // The log tag reads "Put" although the method is Update, so search logs under that

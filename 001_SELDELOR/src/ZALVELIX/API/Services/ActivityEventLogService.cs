@@ -70,17 +70,15 @@ namespace SELDELOR.ZALVELIX.API.Services
 				// The date must be exactly month/day/year with two-digit month and day, e.g.
 				// "03/07/2024"; "3/7/2024" throws FormatException, which the ApplicationException
 				// handler does not catch.
-				dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", null);
+				dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 				// Window is one day long: from midnight of the given date up to, not including,
 				// the next midnight.
 				dateTo = dateFrom.AddDays(1);
 
 				await Task.Run(() =>
 				{
-					// Both bounds are strict, so an entry stamped exactly at midnight of the
-					// requested day falls outside the window.
 					var eventLogs = Context.ActivityEventLog.Include(el => el.Resident).Include(el => el.ConfigDetail).Include(el => el.ConfigDetail.Phidget).Include(el => el.ConfigDetail.Phidget.PhidgetType)
-											.Include(el => el.ConfigDetail.ResponseType).Include(el => el.ConfigDetail.ResponseType.ResponseTypeCategory).Where(el => el.DateEntry > dateFrom && el.DateEntry < dateTo).OrderBy(o => o.DateEntry).AsEnumerable();
+											.Include(el => el.ConfigDetail.ResponseType).Include(el => el.ConfigDetail.ResponseType.ResponseTypeCategory).Where(el => el.DateEntry >= dateFrom && el.DateEntry < dateTo).OrderBy(o => o.DateEntry).AsEnumerable();
 
 					models = eventLogs.Select(el => GetModel(el));
 				});
@@ -95,7 +93,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 
 		public async Task<int> Post(ActivityEventLog eventLog)
 		{
-			// -1 is returned when the insert fails with an ApplicationException; callers treat it
+			// -1 is returned when the insert fails with an exception; callers treat it
 			// as "no id".
 			var newId = -1;
 
@@ -108,7 +106,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 				// so Id is valid only after SaveChangesAsync.
 				newId = eventLog.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("ActivityEventLogService.Post", ex);
 			}
@@ -137,7 +135,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ActivityEventLogService.Put", ex);
@@ -160,7 +158,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ActivityEventLogService.Delete", ex);
@@ -185,7 +183,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ActivityEventLogService.DeleteForResident", ex);

@@ -99,7 +99,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("AmbientInvitationService.Put", ex);
@@ -122,7 +122,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("AmbientInvitationService.Delete", ex);

@@ -66,7 +66,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 
 				newId = detail.Id;
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				LogException("ConfigDetailService.Post", ex);
 			}
@@ -96,7 +96,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ConfigDetailService.Put", ex);
@@ -122,7 +122,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 					await Context.SaveChangesAsync();
 				}
 			}
-			catch (ApplicationException ex)
+			catch (Exception ex)
 			{
 				errMsg = ex.InnerException?.Message ?? ex.Message;
 				LogException("ConfigDetailService.Delete", ex);

@@ -213,7 +213,7 @@ namespace SELDELOR.Zalvelix.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ConfigService.GetDetails", ex);
             }
@@ -236,7 +236,7 @@ namespace SELDELOR.Zalvelix.API.Services
                 // the save; -1 means the insert did not complete.
                 newId = config.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ConfigService.Post", ex);
             }
@@ -265,7 +265,7 @@ namespace SELDELOR.Zalvelix.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // The inner message is preferred because wrapped exceptions usually carry the more
                 // specific cause.
@@ -294,7 +294,7 @@ namespace SELDELOR.Zalvelix.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
                 LogException("ConfigService.Delete", ex);

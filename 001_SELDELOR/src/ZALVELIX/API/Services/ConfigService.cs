@@ -189,7 +189,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     Context.SaveChanges();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ConfigService.Activate", ex);
             }
@@ -209,7 +209,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 await Context.SaveChangesAsync();
                 newId = config.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ConfigService.Post", ex);
             }
@@ -233,7 +233,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // The inner message is preferred because it usually carries the underlying cause.
                 errMsg = ex.InnerException?.Message ?? ex.Message;
@@ -258,7 +258,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("ConfigService.Delete", ex);

@@ -83,19 +83,17 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // The date must be exactly month/day/year with two-digit month and day, e.g.
                 // "03/07/2024"; "3/7/2024" throws FormatException, which is not caught here.
                 dateFrom = DateTime.ParseExact(date,
-                    "MM/dd/yyyy", null);
+                    "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 // Example: "03/07/2024" gives dateFrom 03/07/2024 00:00 and dateTo 03/08/2024
                 // 00:00, a one-day window.
                 dateTo = dateFrom.AddDays(1);
 
                 await Task.Run(() =>
                 {
-                    // Both bounds are exclusive, so an entry stamped exactly at midnight on the
-                    // requested day is left out.
                     eventLogs = Context.InteractiveActivityEventLog
                         .Include(el => el.Resident)
                         .Include(el => el.InteractiveActivityType)
-                        .Where(el => el.DateEntry > dateFrom &&
+                        .Where(el => el.DateEntry >= dateFrom &&
                             el.DateEntry < dateTo)
                         .OrderBy(o => o.DateEntry);
                 });
@@ -149,7 +147,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // added entity.
                 newId = eventLog.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("InteractiveActivityEventLogService.Post", ex);
             }
@@ -181,7 +179,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // The inner exception's message is preferred because it usually carries the
                 // database's own error text.
@@ -216,7 +214,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {
@@ -251,7 +249,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {

@@ -76,7 +76,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 await Context.SaveChangesAsync();
                 newId = activityType.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("InteractiveActivityTypeService.Post", ex);
             }
@@ -102,7 +102,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {
@@ -142,7 +142,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     }
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {
@@ -172,13 +172,12 @@ namespace SELDELOR.ZALVELIX.API.Services
                 if (activityType != null)
                 {
                     // Removing a type still referenced by event log entries may fail at the
-                    // database; that error is only returned here if it arrives as an
-                    // ApplicationException.
+                    // database; that error is returned here.
                     Context.InteractiveActivityType.Remove(activityType);
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {

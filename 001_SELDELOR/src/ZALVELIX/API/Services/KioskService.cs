@@ -50,18 +50,16 @@ namespace SELDELOR.ZALVELIX.API.Services
 
             try
             {
-                // Every KioskTagId row is deleted, not only those of this kiosk, and each removal
-                // is saved at once, so the tags are gone even when no kiosk row exists below.
+                // Every KioskTagId row is deleted, not only those of this kiosk; the removals are
+                // saved with the kiosk below, so without a kiosk row the tags stay.
                 foreach (KioskTagId t in Context.KioskTagId.ToArray())
                 {
                     Context.KioskTagId.Remove(t);
-                    await Context.SaveChangesAsync();
                 }
 
                 Kiosk model = await Context.Kiosk.FirstOrDefaultAsync();
 
-                // With no kiosk row, the tags are still cleared but nothing else is written and
-                // null is returned.
+                // With no kiosk row nothing is written and null is returned.
                 if (model != null)
                 {
                     model.Name = kiosk.Name;
@@ -79,7 +77,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {
@@ -114,7 +112,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 if (ex.InnerException != null)
                 {

@@ -130,10 +130,8 @@ namespace SELDELOR.ZALVELIX.API.Services
                 }
                 else
                 {
-                    // The resident branch matches on path type, response type and file name only,
-                    // so residentId here only decides which table is searched.
                     var data = await Context.ResidentMediaFile
-                            .FirstOrDefaultAsync(mf => mf.MediaPathTypeId == mediaPathTypeId && mf.ResponseTypeId == responseTypeId && mf.Filename == filename);
+                            .FirstOrDefaultAsync(mf => mf.ResidentId == residentId && mf.MediaPathTypeId == mediaPathTypeId && mf.ResponseTypeId == responseTypeId && mf.Filename == filename);
 
                     // Returns the first match. If several rows share the same path type, response
                     // type and file name, which one is returned is not fixed.
@@ -1234,7 +1232,7 @@ namespace SELDELOR.ZALVELIX.API.Services
         }
 
         /// <summary>
-        /// Returns the new id, or -1 if an ApplicationException was caught.
+        /// Returns the new id, or -1 if an exception was caught.
         /// </summary>
         public async Task<int> Post(MediaFileBase mediaFile)
         {
@@ -1261,7 +1259,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     newId = residentMediaFile.Id;
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("MediaFileService.Post", ex);
             }
@@ -1295,7 +1293,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     newId = residentMediaFile.Id;
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("MediaFileService.PostWithThumbnail", ex);
             }
@@ -1337,7 +1335,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     }
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // Returns the inner exception message when there is one, otherwise the exception's
                 // own message. Null means success or that no row was found.
@@ -1377,7 +1375,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     }
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // Returns the inner exception message when there is one, otherwise the exception's
                 // own message.

@@ -105,7 +105,7 @@ namespace SELDELOR.ZALVELIX.API.Services
         /// <param name="pathType">A MediaPathType entity populated with values which are to be added to the datbase</param>
         public async Task<int> Post(MediaPathType pathType)
         {
-            // -1 is returned when an ApplicationException is caught before the Id is read back.
+            // -1 is returned when an exception is caught before the Id is read back.
             int newId = -1;
 
             try
@@ -116,7 +116,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // database on insert.
                 newId = pathType.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("MediaPathTypeService.Post", ex);
             }
@@ -149,7 +149,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch(ApplicationException ex)
+            catch(Exception ex)
             { 
                 // The inner exception's message is preferred when one exists. Only one level is
                 // unwrapped.
@@ -194,7 +194,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     }
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 // The log tag reads "PutDescriptions", not this method's name. Search logs for
@@ -225,11 +225,11 @@ namespace SELDELOR.ZALVELIX.API.Services
                 {
                     Context.MediaPathType.Remove(pathType);
                     // If other rows reference this record, the outcome depends on the database's
-                    // delete rules. Exceptions that are not ApplicationException propagate.
+                    // delete rules; a failure is returned as the error message.
                     await Context.SaveChangesAsync();
                 }
             }
-            catch(ApplicationException ex)
+            catch(Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("MediaPathTypeService.Delete", ex);

@@ -69,7 +69,7 @@ namespace SELDELOR.ZALVELIX.API.Services
         /// <param name="phidget">A Phidget entity populated with values which are to be added to the datbase</param>
         public async Task<int> Post(Phidget phidget)
         {
-            // -1 is returned if an ApplicationException is caught before the new Id is read.
+            // -1 is returned if an exception is caught before the new Id is read.
             int newId = -1;
 
             try
@@ -78,7 +78,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 await Context.SaveChangesAsync();
                 newId = phidget.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("PhidgetService.Post", ex);
             }
@@ -111,7 +111,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch(ApplicationException ex)
+            catch(Exception ex)
             { 
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message; 
                 LogException("PhidgetService.Put", ex);
@@ -140,7 +140,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch(ApplicationException ex)
+            catch(Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("PhidgetService.Delete", ex);

@@ -71,7 +71,7 @@ namespace SELDELOR.ZALVELIX.API.Services
         {
             // This value is returned only if the catch below runs before the database Id is read
             // back.
-            int newId = 1;
+            int newId = -1;
 
             try
             {
@@ -81,7 +81,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // it.
                 newId = styleType.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("PhidgetStyleTypeService.Post", ex);
             }
@@ -113,7 +113,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch(ApplicationException ex)
+            catch(Exception ex)
             { 
                 // Only one level of InnerException is unwrapped to build the message.
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message; 
@@ -144,7 +144,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch(ApplicationException ex)
+            catch(Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("PhidgetStyleTypeService.Delete", ex);

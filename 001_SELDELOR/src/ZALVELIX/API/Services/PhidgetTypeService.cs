@@ -8,8 +8,9 @@ using SELDELOR.ZALVELIX.Entities;
 namespace SELDELOR.ZALVELIX.API.Services
 {
     /// <summary>
-    /// Data service for hardware sensor board types; every method logs ApplicationException and
-    /// returns a fallback instead of throwing, while other exception types propagate to the caller.
+    /// Data service for hardware sensor board types; every method logs a caught exception and
+    /// returns a fallback instead of throwing. The reads catch only ApplicationException, so other
+    /// exception types propagate from them to the caller.
     /// </summary>
     public class PhidgetTypeService : ServiceBase, IPhidgetTypeService
     {
@@ -55,7 +56,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 
         public async Task<int> Post(PhidgetType phidget)
         {
-            // -1 is returned when an ApplicationException is logged before the id is read back.
+            // -1 is returned when an exception is logged before the id is read back.
             var newId = -1;
             try
             {
@@ -65,7 +66,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 await Context.SaveChangesAsync();
                 newId = phidget.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("PhidgetTypeService.Post", ex);
             }
@@ -88,7 +89,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 // Prefers the inner exception's message, which usually carries the database error
                 // text.
@@ -114,7 +115,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = ex.InnerException?.Message ?? ex.Message;
                 LogException("PhidgetTypeService.Delete", ex);

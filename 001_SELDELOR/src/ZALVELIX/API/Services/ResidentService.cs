@@ -134,7 +134,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // The Id is read after the save, once the database has assigned it.
                 newId = resident.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ResidentService.Post", ex);
             }
@@ -174,7 +174,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("ResidentService.Put", ex);
@@ -202,7 +202,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("ResidentService.Delete", ex);

@@ -128,7 +128,7 @@ namespace SELDELOR.ZALVELIX.API.Services
         /// <param name="responseType">A ResponseType entity populated with values which are to be added to the database</param>
         public async Task<int> Post(ResponseType responseType)
         {
-            // -1 is returned if an ApplicationException is caught before the generated Id is read.
+            // -1 is returned if an exception is caught before the generated Id is read.
             int newId = -1;
 
             try
@@ -138,7 +138,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // The Id holds the database-assigned value once SaveChangesAsync completes.
                 newId = responseType.Id;
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 LogException("ResponseTypeService.Post", ex);
             }
@@ -170,7 +170,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("ResponseTypeService.Put", ex);
@@ -200,7 +200,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 errMsg = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
                 LogException("ResponseTypeService.Delete", ex);

@@ -88,7 +88,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // fills in a store-generated id.
                 newId = role.Id;
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 ServiceBase.LogException("RoleService.Post", aex);
             }
@@ -118,7 +118,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 // The inner exception's message is preferred because it usually holds the
                 // underlying database error.
@@ -148,7 +148,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 errMsg = aex.InnerException?.Message ?? aex.Message;
                 ServiceBase.LogException("RoleService.Delete", aex);

@@ -14,7 +14,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 
         protected ABBYContext Context { get; }
 
-        public static void LogException(string method, ApplicationException ex)
+        public static void LogException(string method, Exception ex)
         {
             var msg = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
 

@@ -88,19 +88,16 @@ namespace SELDELOR.ZALVELIX.API.Services
             try
             {
                 // Throws FormatException for any other layout, for example "2024-01-05", and that
-                // exception is not caught here. A null format provider means the current culture
-                // is used.
-                var dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", null);
+                // exception is not caught here.
+                var dateFrom = DateTime.ParseExact(date, "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 // The window is one day wide, for example 01/05/yyyy 00:00 up to, but not
                 // including, 01/06/yyyy 00:00.
                 var dateTo = dateFrom.AddDays(1);
   
                 await Task.Run(() =>
                 {
-                    // Both bounds are strict, so an entry stamped exactly at midnight at the start
-                    // of the day is left out.
                     var eventLogs = Context.SyncEventLog.Include(el => el.SyncEventLogItemType)
-                        .Where(el => el.DateEntry > dateFrom && el.DateEntry < dateTo).OrderBy(o => o.DateEntry).AsEnumerable<SyncEventLog>();
+                        .Where(el => el.DateEntry >= dateFrom && el.DateEntry < dateTo).OrderBy(o => o.DateEntry).AsEnumerable<SyncEventLog>();
                     models = eventLogs.Select(GetModel);
                 }); 
             }
@@ -129,7 +126,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // the insert fails.
                 newId = eventLog.Id;
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 ServiceBase.LogException("SyncEventLogService.GetForDate", aex);
             }
@@ -158,7 +155,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 errMsg = aex.InnerException?.Message ?? aex.Message;
                 ServiceBase.LogException("SyncEventLogService.Put", aex);
@@ -185,7 +182,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 errMsg = aex.InnerException?.Message ?? aex.Message;
                 ServiceBase.LogException("SyncEventLogService.Delete", aex);

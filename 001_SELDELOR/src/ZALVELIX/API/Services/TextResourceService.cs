@@ -110,7 +110,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 await Context.SaveChangesAsync();
                 newId = resource.Id;
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 ServiceBase.LogException("TextResourceService.GetForDate", aex);
             }
@@ -145,7 +145,7 @@ namespace SELDELOR.ZALVELIX.API.Services
 
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 errMsg = aex.InnerException?.Message ?? aex.Message;
                 ServiceBase.LogException("TextResourceService.UpdateDescriptions", aex);
@@ -172,7 +172,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 errMsg = aex.InnerException?.Message ?? aex.Message;
                 ServiceBase.LogException("TextResourceService.Delete", aex);

@@ -184,7 +184,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     newId = residentThumbnail.Id;
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 string member = string.Format("{0}={1}", nameof(isResident), isResident);
 
@@ -227,7 +227,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     }
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 // The inner exception's message is preferred because it usually holds the
                 // database's own error.
@@ -274,7 +274,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     }
                 }
             }
-            catch (ApplicationException aex)
+            catch (Exception aex)
             {
                 errMsg = aex.InnerException?.Message ?? aex.Message;
 

@@ -83,7 +83,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // id was updated after save
                 newId = userRole.Id;
             }
-            catch (ApplicationException ax)
+            catch (Exception ax)
             {
                 LogException(nameof(UserRoleService) + "." + nameof(Post), ax);
             }
@@ -106,7 +106,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ax)
+            catch (Exception ax)
             {
                 errMsg = ax.InnerException != null ? ax.InnerException.Message : ax.Message;
 
@@ -129,7 +129,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ax)
+            catch (Exception ax)
             {
                 errMsg = ax.InnerException != null ? ax.InnerException.Message : ax.Message;
 

@@ -95,7 +95,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                 // id was updated after save
                 newId = user.Id;
             }
-            catch (ApplicationException ax)
+            catch (Exception ax)
             {
                 LogException(nameof(UserService) + "." + nameof(Post), ax);
             }
@@ -117,7 +117,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ax)
+            catch (Exception ax)
             {
                 errMsg = ax.InnerException != null ? ax.InnerException.Message : ax.Message;
 
@@ -140,7 +140,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                     await Context.SaveChangesAsync();
                 }
             }
-            catch (ApplicationException ax)
+            catch (Exception ax)
             {
                 errMsg = ax.InnerException != null ? ax.InnerException.Message : ax.Message;
 
