@@ -366,6 +366,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
                     break;
                 case DisplayContentType.Random:
                     Files = DisplayState.Content.MediaFiles?.ToArray();
+                    _maxMediaIndex = _files?.Length - 1 ?? 0;
                     ResidentName = DisplayState.ResidentName;
                     ShowResidentName = true;
                     _residentNameTimer?.Start();
@@ -416,8 +417,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
                     {
                         Files = DisplayState.Content.MediaFiles?.ToArray();
                         // Holds the last valid index, so 5 files give 4. Null media gives 0, and
-                        // an empty list gives -1, which makes Play return without playing. Only
-                        // this branch sets the value that NavigationOverlay wraps against.
+                        // an empty list gives -1, which makes Play return without playing.
                         this._maxMediaIndex = _files?.Length - 1 ?? 0;
                         _sensorValue = DisplayState.Content.SensorValue;
                         _indexMedia = 0;
@@ -810,6 +810,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
             {
                 _volumeLevel = value;
                 RaisePropertyChanged("VolumeLevel");
+                RaisePropertyChanged("VolumePercent");
             }
         }
 
@@ -951,6 +952,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
         /// <inheritdoc />
         public virtual void OnDialogClosed()
         {
+            _volumeTimer.Stop();
         }
 
         /// <inheritdoc />

@@ -274,6 +274,7 @@ namespace SELDELOR.Abby.Kiosk.ViewModels
                     // Files and index must be set before Load, because the load-finished handler
                     // calls Play for MediaPlaying pages.
                     Files = DisplayState.Content.MediaFiles?.ToArray();
+                    _maxMediaIndex = _files?.Length - 1 ?? 0;
                     _indexMedia = 0;
                     _webBrowser.Load(DisplayState.Content.BrowserUrl);
                     break;

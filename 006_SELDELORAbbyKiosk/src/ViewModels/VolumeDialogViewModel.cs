@@ -37,6 +37,7 @@ namespace SELDELOR.Abby.Kiosk.ViewModels
             {
                 _volumeLevel = value;
                 RaisePropertyChanged(nameof(VolumeLevel));
+                RaisePropertyChanged(nameof(VolumePercent));
             }
         }
         public string VolumePercent
@@ -127,6 +128,7 @@ namespace SELDELOR.Abby.Kiosk.ViewModels
 
         public virtual void OnDialogClosed()
         {
+            _volumeTimer.Stop();
         }
 
         public virtual void OnDialogOpened(IDialogParameters parameters)
