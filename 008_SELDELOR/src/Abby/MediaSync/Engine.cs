@@ -402,9 +402,8 @@ namespace SELDELOR.Abby.MediaSync
 
                 foreach (string folder in thumbnailFolders)
                 {
-                    // isError is overwritten on each call, so only the last folder's result is
-                    // kept here.
-                    logBuilder.Append(DeleteFiles(folder, thumbnails, out isError, true));
+                    logBuilder.Append(DeleteFiles(folder, thumbnails, out bool isDeleteError, true));
+                    isError |= isDeleteError;
                 }
 
                 // Each distinct destination folder (SharedLibrary or Profiles\<id>) is scanned
@@ -419,7 +418,8 @@ namespace SELDELOR.Abby.MediaSync
                     string currentDir = Path.Combine(_mediaRoot, directory!);
 
                     // Delete unreferenced media files
-                    logBuilder.Append(DeleteFiles(currentDir, syncModels, out isError, true, thumbnailFolders));
+                    logBuilder.Append(DeleteFiles(currentDir, syncModels, out bool isDeleteError, true, thumbnailFolders));
+                    isError |= isDeleteError;
                 }
             }
             catch (Exception ex)
@@ -688,7 +688,7 @@ namespace SELDELOR.Abby.MediaSync
                 {
                     if (!textResourcesChanged)
                     {
-                        TextResource localTextResource = localTextResources.FirstOrDefault(tr => resource.Id == tr.Id);
+                        TextResource localTextResource = localTextResources.FirstOrDefault(tr => resource.Id == tr.TextResourceType.Id);
 
                         if (localTextResource is not null)
                         {
@@ -760,7 +760,7 @@ namespace SELDELOR.Abby.MediaSync
                                 Gender = resident.Gender,
                                 LanguageId = resident.LanguageId,
                                 GameDifficultyLevel = resident.GameDifficultyLevel,
-                                ProfilePicture = remoteResident.PictureBase64 != null ? Convert.FromBase64String(remoteResident.PictureBase64) : null,
+                                ProfilePicture = remoteResident?.PictureBase64 != null ? Convert.FromBase64String(remoteResident.PictureBase64) : null,
                                 KeyCardId = resident.BluetoothBeaconId,
                                 DateCreated = resident.CreateDate.DateTime,
                                 DateUpdated = resident.UpdateDate.DateTime,
@@ -786,7 +786,8 @@ namespace SELDELOR.Abby.MediaSync
                                 if (isPictureModified)
                                 {
                                     var remoteResident = GetRemoteResidentWithPicture(remoteResidentId);
-                                    localResident.ProfilePicture = remoteResident.PictureBase64 != null ? Convert.FromBase64String(remoteResident.PictureBase64) : null;
+                                    if (remoteResident != null)
+                                        localResident.ProfilePicture = remoteResident.PictureBase64 != null ? Convert.FromBase64String(remoteResident.PictureBase64) : null;
                                 }
 
                                 if (isInfoModified)

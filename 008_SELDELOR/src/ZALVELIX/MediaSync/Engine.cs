@@ -864,7 +864,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                                 Gender = resident.Gender,
                                 LanguageId = resident.LanguageId,
                                 GameDifficultyLevel = resident.GameDifficultyLevel,
-                                ProfilePicture = result.PictureBase64 != null ? Convert.FromBase64String(result.PictureBase64) : null,
+                                ProfilePicture = result?.PictureBase64 != null ? Convert.FromBase64String(result.PictureBase64) : null,
                                 BluetoothBeaconId = resident.BluetoothBeaconId,
                                 UWBTagId = resident.UWBTagId,
                                 DateCreated = resident.CreateDate.DateTime,
@@ -901,7 +901,8 @@ namespace SELDELOR.ZALVELIX.MediaSync
                                     // modified, which keeps large downloads out of detail-only
                                     // updates.
                                     var result = GetRemoteResidentWithPicture(containerId);
-                                    residentStoredLocal.ProfilePicture = result.PictureBase64 != null ? Convert.FromBase64String(result.PictureBase64) : null;
+                                    if (result != null)
+                                        residentStoredLocal.ProfilePicture = result.PictureBase64 != null ? Convert.FromBase64String(result.PictureBase64) : null;
                                 }
 
                                 if (detailsHaveChanged)
@@ -1269,8 +1270,8 @@ namespace SELDELOR.ZALVELIX.MediaSync
             RemoteResidentModel remoteResident = null;
             try
             {
-                // A fresh token is requested for each picture fetch. A failure returns null, and
-                // the caller reads PictureBase64 from that result.
+                // A fresh token is requested for each picture fetch. A failure returns null: the
+                // resident is added without a picture, or keeps the one it has.
                 _accessToken = GetAccessToken();
                 if (_accessToken == null)
                 {
