@@ -32,8 +32,8 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
         /// <param name="frequency">How often to read the file, in milliseconds</param>
         public void Initialize(string filePath, int frequency)
         {
-            // A missing file is only reported and the path is stored anyway. Opening it later in
-            // Read then throws, and Read catches only TimeoutException.
+            // A missing file is only reported and the path is stored anyway; Read retries it on
+            // each pass.
             if (File.Exists(filePath) == false)
             {
                 Console.WriteLine($"{filePath} does not exist.");
@@ -84,6 +84,12 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
                 catch (TimeoutException tope)
                 {
                     Console.WriteLine($"Timeout Exception trapped.  Message: {tope.Message}");
+                }
+                catch (IOException ioe)
+                {
+                    // The file is missing or locked while the gateway rewrites it: try again next pass.
+                    Console.WriteLine($"IO Exception trapped.  Message: {ioe.Message}");
+                    Thread.Sleep(_frequency);
                 }
             }
         }

@@ -37,7 +37,7 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
         /// </summary>
         private int _tagNotFoundEventCount;
         private const int DefaultLanguageId = 1;
-        private int _languageId;
+        private int _languageId = DefaultLanguageId;
         private readonly CustomMessageQueue _messageQueueUwbTagWatcher;
         /// <summary>
         /// "0000" is the community tag. TimerElapsed, ActivateResident and the display callback all
@@ -350,7 +350,8 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
             try
             {
                 // Residents without a tag are dropped, and tags are upper-cased. When called from
-                // the constructor, _languageId is still 0, because only InitKioskData sets it.
+                // the constructor, _languageId is still the default, because only InitKioskData
+                // sets it.
                 return new ResidentsClient().Get()
                     .Where(r => !string.IsNullOrEmpty(r.UWBTagId))
                     .ToArray()

@@ -26,6 +26,7 @@ namespace SELDELOR.Tests.UltraWideBandWatcher
         {
             Hosts.ResetLocalApi();
             new ResidentsClient().Post(new Resident { Id = 12, FirstName = "Ada", UWBTagId = "a1b2", LanguageId = 2 }, out _);
+            new ResidentsClient().Post(new Resident { Id = 13, FirstName = "Ben", UWBTagId = "e5f6" }, out _);
             Directory.CreateDirectory(Path.GetDirectoryName(TagFile));
             File.WriteAllText(TagFile, "\"A1B2\",0.8\n\"C3D4\",2.5\n");
             Broker.Purge(Announcements);
@@ -36,6 +37,8 @@ namespace SELDELOR.Tests.UltraWideBandWatcher
             Assert.Null(Broker.Next(Announcements, 2500));
             File.WriteAllText(TagFile, "\"FFFF\",0.5\n");
             Assert.Equal((0, "0000"), NextAnnouncement());
+            File.WriteAllText(TagFile, "\"E5F6\",0.5\n");
+            Assert.Equal(1, (int)JObject.Parse(Broker.Next(Announcements))["LanguageId"]);
             File.WriteAllText(TagFile, "\"A1B2\",0.5\n");
             Assert.Equal((12, "A1B2"), NextAnnouncement());
             Broker.Publish(@"private$\uwbtagdisplaystatus", "{\"IsActive\":false}");
