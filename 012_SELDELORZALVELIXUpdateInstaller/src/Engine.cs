@@ -29,8 +29,8 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
         private readonly bool _isZalvelixWinForms;
         private readonly CustomMessageQueue _messageQueueRestarterUpdater;
         private readonly IKioskClient _kioskClient;
-        private short[] _updateLevels;
-        private short[] _activityLevels;
+        private short[] _updateLevels = Array.Empty<short>();
+        private short[] _activityLevels = Array.Empty<short>();
         private readonly KioskLocal _kioskLocal;
         private readonly DownloadHelper _downloadHelper;
         private readonly string _rootDrive;
@@ -101,6 +101,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     Directory.CreateDirectory(_updatesFolder);
                 }
 
+                var isError = false;
                 foreach (var updateLevel in _updateLevels)
                 {
                     string zipPath = null;
@@ -112,6 +113,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     }
                     catch (Exception exception)
                     {
+                        isError = true;
                         SystemEventLogger.WriteEntry(exception.Message, SystemEventLogType.UpdateInstaller, EventLogEntryType.Error);
                         SendMessage(exception.Message, true);
                     }
@@ -122,11 +124,15 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                             File.Delete(zipPath);
                         }
 
-                        SendMessage(!updatesExist
-                            ? "Already up to date"
-                            : "Updates installed successfully");
+                        if (!isError)
+                            SendMessage(!updatesExist
+                                ? "Already up to date"
+                                : "Updates installed successfully");
                     }
                 }
+
+                if (!updatesExist)
+                    SendMessage("Already up to date");
 
                 if (Directory.Exists(Path.Combine(_rootDrive, UpdateReporterUpdatesRoute)))
                 {
@@ -157,6 +163,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
 
                 string zipPath = null;
 
+                var isError = false;
                 foreach (var activityLevel in _activityLevels)
                 {
                     try
@@ -166,6 +173,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     }
                     catch (Exception exception)
                     {
+                        isError = true;
                         SystemEventLogger.WriteEntry(exception.Message, SystemEventLogType.UpdateInstaller, EventLogEntryType.Error);
                         SendMessage(exception.Message, true);
                     }
@@ -176,11 +184,15 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                             File.Delete(zipPath);
                         }
 
-                        SendMessage(!activitiesExist
-                            ? "Already up to date"
-                            : "Activity installed successfully");
+                        if (!isError)
+                            SendMessage(!activitiesExist
+                                ? "Already up to date"
+                                : "Activity installed successfully");
                     }
                 }
+
+                if (!activitiesExist)
+                    SendMessage("Already up to date");
 
                 if (_isZalvelixWinForms && activitiesExist)
                 {
@@ -263,11 +275,18 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                 CreateNoWindow = true
             };
 
-            var process = new Process { StartInfo = startInfo };
-            process.Start();
+            string output;
+            using (var process = new Process { StartInfo = startInfo })
+            {
+                process.Start();
 
-            var output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
+                output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    throw new ApplicationException($"{InstallFile} of {message} {level} failed with exit code {process.ExitCode}");
+                }
+            }
 
             SystemEventLogger.WriteEntry(
                 output,
@@ -318,10 +337,13 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     CreateNoWindow = true
                 };
 
-                var process = new Process { StartInfo = startInfo };
-                process.Start();
+                using (var process = new Process { StartInfo = startInfo })
+                {
+                    process.Start();
 
-                process.WaitForExit();
+                    process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                }
 
                 SystemEventLogger.WriteEntry(
                     "Legacy activity url update has been installed.",

@@ -39,8 +39,8 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
         private readonly bool _isZalvelixWinForms;
 
         private readonly IKioskClient _kioskClient;
-        private short[] _updateLevels;
-        private short[] _activityLevels;
+        private short[] _updateLevels = Array.Empty<short>();
+        private short[] _activityLevels = Array.Empty<short>();
         private readonly KioskLocal _kioskLocal;
 
         private IContainer components;
@@ -118,6 +118,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                 if (!Directory.Exists(_updatesFolder) && hasUpdates)
                     Directory.CreateDirectory(_updatesFolder);
 
+                var isError = false;
                 foreach (var level in _updateLevels)
                 {
                     string zipPath = null;
@@ -128,6 +129,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     }
                     catch (Exception exception)
                     {
+                        isError = true;
                         SystemEventLogger.WriteEntry(exception.Message, SystemEventLogType.Updates,
                             EventLogEntryType.Error);
                         SetLabelText(lblLaunchMain, exception.Message, isError: true);
@@ -137,7 +139,8 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                         if (zipPath != null)
                             File.Delete(zipPath);
 
-                        SetLabelText(lblLaunchMain, hasUpdates ? "Updates installed successfully": "Already up to date");
+                        if (!isError)
+                            SetLabelText(lblLaunchMain, hasUpdates ? "Updates installed successfully": "Already up to date");
                     }
                 }
             }
@@ -158,6 +161,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     Directory.CreateDirectory(_activityFolder);
 
                 string zipPath = null;
+                var isError = false;
                 foreach (var level in _activityLevels)
                 {
                     try
@@ -167,6 +171,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     }
                     catch (Exception exception)
                     {
+                        isError = true;
                         SystemEventLogger.WriteEntry(exception.Message, SystemEventLogType.Updates,
                             EventLogEntryType.Error);
                         SetLabelText(lblLaunchMain, exception.Message, isError: true);
@@ -176,7 +181,8 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                         if (zipPath != null)
                             File.Delete(zipPath);
 
-                        SetLabelText(lblLaunchMain, hasUpdates ? "Activity installed successfully" : "Already up to date");
+                        if (!isError)
+                            SetLabelText(lblLaunchMain, hasUpdates ? "Activity installed successfully" : "Already up to date");
                     }
                 }
 
@@ -244,9 +250,14 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                 RedirectStandardOutput = true,
                 CreateNoWindow = true
             };
-            var process = new Process {StartInfo = processInfo};
-            process.Start();
-            process.WaitForExit();
+            using (var process = new Process {StartInfo = processInfo})
+            {
+                process.Start();
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                    throw new ApplicationException($"{InstallFile} of {messageBase} {level} failed with exit code {process.ExitCode}");
+            }
 
             var lblUpdateLevel = updateType == UpdateType.Functional ? "Update" : "Activity";
             SystemEventLogger.WriteEntry($"{lblUpdateLevel} {level} has been installed", SystemEventLogType.Updates,
@@ -285,9 +296,12 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     RedirectStandardOutput = true,
                     CreateNoWindow = true
                 };
-                var process = new Process {StartInfo = processInfo};
-                process.Start();
-                process.WaitForExit();
+                using (var process = new Process {StartInfo = processInfo})
+                {
+                    process.Start();
+                    process.StandardOutput.ReadToEnd();
+                    process.WaitForExit();
+                }
 
                 SystemEventLogger.WriteEntry($"Legacy activity url update has been installed.", SystemEventLogType.Updates,
                     EventLogEntryType.Information);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Azure.Storage.Blobs;
 using Newtonsoft.Json.Linq;
@@ -22,10 +23,14 @@ namespace SELDELOR.Tests.UpdateInstaller
         private const string Marks = "/tmp/seldelor-tests/installed.txt";
         private static readonly string Updates = Path.Combine(Path.GetPathRoot(TestEnvironment.BaseDirectory), "Deployments", "Updates");
 
-        private static string Run(short[] updateLevels, short[] activityLevels, params string[] zips)
+        /// <summary>
+        /// Each zip's Install.bat marks its level and prints more than a pipe holds; the one named failingZip then fails.
+        /// Returns the cloud's data file and the window's last message.
+        /// </summary>
+        private static (string CloudData, string Message) Run(short[] updateLevels, short[] activityLevels, string[] zips, string failingZip = null, int kioskId = 7)
         {
             Hosts.ResetLocalApi();
-            new KioskLocalClient().Update(new KioskLocal { Name = "Elm House Kiosk", KioskId = 7, KioskTagIds = new KioskTagId[0] });
+            new KioskLocalClient().Update(new KioskLocal { Name = "Elm House Kiosk", KioskId = kioskId, KioskTagIds = new KioskTagId[0] });
             var cloudData = Hosts.StartCloud(_ => { });
             var data = JObject.Parse(File.ReadAllText(cloudData));
             data["kiosks"][0]["updateLevels"] = new JObject { ["22"] = new JArray(updateLevels) };
@@ -42,7 +47,7 @@ namespace SELDELOR.Tests.UpdateInstaller
                 {
                     using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
                     using (var writer = new StreamWriter(archive.CreateEntry(level + "/Install.bat").Open()))
-                        writer.Write($"@echo off\r\nREM installs {blob}\r\necho {level} >> {Marks}\r\nPAUSE\r\n");
+                        writer.Write($"@echo off\r\nREM installs {blob}\r\necho {level} >> {Marks}\r\necho {new string('x', 70000)}\r\n{(blob == failingZip ? "copy missing.txt nowhere\r\n" : "")}PAUSE\r\n");
                     zip.Position = 0;
                     container.GetBlobClient(blob).Upload(zip);
                 }
@@ -51,15 +56,16 @@ namespace SELDELOR.Tests.UpdateInstaller
             File.Delete(Marks);
             Environment.SetEnvironmentVariable("PATH", Path.Combine(TestEnvironment.RepositoryRoot, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
 
-            Application.Run(new MainForm());
+            var form = new MainForm();
+            Application.Run(form);
 
-            return cloudData;
+            return (cloudData, ((Label)typeof(MainForm).GetField("lblLaunchMain", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).Text);
         }
 
         [Fact]
         public void MainForm_InstallsEachPendingLevelAndReportsItToTheCloud()
         {
-            var cloudData = Run(new short[] { 3, 4 }, new short[] { 5 }, "updates/22/3.zip", "updates/22/4.zip", "updates/activity/5.zip");
+            var cloudData = Run(new short[] { 3, 4 }, new short[] { 5 }, new[] { "updates/22/3.zip", "updates/22/4.zip", "updates/activity/5.zip" }).CloudData;
 
             Assert.Equal(new[] { "3", "4", "5" }, File.ReadAllLines(Marks).Select(l => l.Trim()));
             var kiosk = JObject.Parse(File.ReadAllText(cloudData))["kiosks"][0];
@@ -77,11 +83,32 @@ namespace SELDELOR.Tests.UpdateInstaller
         {
             var logBefore = TestEnvironment.ReadEventLog("Abby Software Updates").Length;
 
-            var cloudData = Run(new short[] { 6, 7 }, new short[0], "updates/22/7.zip");
+            var (cloudData, message) = Run(new short[] { 7, 6 }, new short[0], new[] { "updates/22/7.zip" });
 
             Assert.Equal(new[] { "7" }, File.ReadAllLines(Marks).Select(l => l.Trim()));
             Assert.Equal(new short[] { 7 }, JObject.Parse(File.ReadAllText(cloudData))["kiosks"][0]["installedUpdateLevels"].Select(l => (short)l));
             Assert.Contains("BlobNotFound", TestEnvironment.ReadEventLog("Abby Software Updates").Substring(logBefore));
+            Assert.Contains("BlobNotFound", message);
+        }
+
+        [Fact]
+        public void MainForm_WithALevelWhoseInstallFails_DoesNotReportIt()
+        {
+            var logBefore = TestEnvironment.ReadEventLog("Abby Software Updates").Length;
+
+            var cloudData = Run(new short[] { 8, 9 }, new short[0], new[] { "updates/22/8.zip", "updates/22/9.zip" }, "updates/22/8.zip").CloudData;
+
+            Assert.Equal(new[] { "8", "9" }, File.ReadAllLines(Marks).Select(l => l.Trim()));
+            Assert.Equal(new short[] { 9 }, JObject.Parse(File.ReadAllText(cloudData))["kiosks"][0]["installedUpdateLevels"].Select(l => (short)l));
+            Assert.Contains("Install.bat of update 8 failed with exit code 1", TestEnvironment.ReadEventLog("Abby Software Updates").Substring(logBefore));
+        }
+
+        [Fact]
+        public void MainForm_WhenTheCloudKnowsNoSuchKiosk_ShowsTheCloudsError()
+        {
+            var message = Run(new short[0], new short[0], new string[0], kioskId: 99).Message;
+
+            Assert.Contains("99", message);
         }
     }
 }
