@@ -54,12 +54,13 @@ namespace SELDELOR.ZALVELIX.UpdateInstallerUpdater
 
                     logMessage += "--- Update Reporter Updates ---" + Environment.NewLine;
 
-                    // The reporter is killed before copying so its files are not locked. Without
-                    // this, the copy could fail while the staging folder is still removed.
+                    // The reporter is killed, and waited for, before copying so its files are not
+                    // locked.
                     foreach (var process in Process.GetProcessesByName(appName))
                     {
                         logMessage += "Stopping Update Reporter...";
                         process.Kill();
+                        process.WaitForExit();
                         logMessage += "done." + Environment.NewLine;
                     }
 
@@ -101,13 +102,17 @@ namespace SELDELOR.ZALVELIX.UpdateInstallerUpdater
                 };
 
                 // Waiting makes each copy finish before the next starts and before the Updates
-                // folder is deleted. A failed Copy-Item still exits normally here, so the caller
-                // logs "done." regardless.
-                Process.Start(pInfo)?.WaitForExit();
+                // folder is deleted. A failed Copy-Item is thrown on to the caller, which then
+                // keeps the Updates folder.
+                var process = Process.Start(pInfo);
+                process?.WaitForExit();
+                if (process != null && process.ExitCode != 0)
+                    throw new ApplicationException("Copy-Item of " + sourceFile + " exited with code " + process.ExitCode);
             }
             catch (Exception e)
             {
                 SystemEventLogger.WriteEntry("UpdateInstallerUpdater.CopyFile: " + e.Message, SystemEventLogType.UpdateInstaller, EventLogEntryType.Error);
+                throw;
             }
         }
         static string QuoteLiteral(string value)

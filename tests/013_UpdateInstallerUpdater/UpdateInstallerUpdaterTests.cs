@@ -33,5 +33,21 @@ namespace SELDELOR.Tests.UpdateInstallerUpdater
             Assert.Contains("--- Update Installer Updates ---", entries);
             Assert.Contains("--- Update Reporter Updates ---", entries);
         }
+
+        [Fact]
+        public void Main_WhenACopyFails_KeepsTheStagedFiles()
+        {
+            var installer = Path.Combine(Path.GetPathRoot(TestEnvironment.BaseDirectory), "Deployments", "ScheduledTasks", "UpdateInstaller", "1.0.0.0");
+            if (Directory.Exists(installer)) Directory.Delete(installer, true);
+            Directory.CreateDirectory(Path.Combine(installer, "Updates"));
+            Directory.CreateDirectory(Path.Combine(installer, "locked.dll"));
+            File.WriteAllText(Path.Combine(installer, "Updates", "locked.dll"), "v2");
+            var logBefore = TestEnvironment.ReadEventLog("Abby Update Installer").Length;
+
+            TestEnvironment.RunProgram("SELDELOR.ZALVELIX.UpdateInstallerUpdater.exe");
+
+            Assert.True(File.Exists(Path.Combine(installer, "Updates", "locked.dll")));
+            Assert.Contains("exited with code", TestEnvironment.ReadEventLog("Abby Update Installer").Substring(logBefore));
+        }
     }
 }
