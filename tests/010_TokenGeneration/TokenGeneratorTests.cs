@@ -44,5 +44,13 @@ namespace SELDELOR.Tests.TokenGeneration
             Assert.NotEqual("stored", token);
             Assert.Equal(token, new KioskLocalClient().Get().AccessToken);
         }
+
+        [Fact]
+        public void GetToken_WhenTheStoredTokenCannotBeRead_ReturnsNoToken()
+        {
+            Hosts.LocalApiSql("DELETE FROM Kiosks");
+
+            Assert.Null(new TokenGenerator().GetToken());
+        }
     }
 }

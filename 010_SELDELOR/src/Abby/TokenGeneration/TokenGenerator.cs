@@ -65,8 +65,8 @@ namespace SELDELOR.Abby.TokenGeneration
                     }
                 }
                 var generatedToken = GenerateToken();
-                // The new token is stored even when generation failed, so an empty model may be
-                // written.
+                if (generatedToken.AccessToken == null)
+                    throw new ApplicationException("No token was generated.");
                 _kioskClient.UpdateToken(generatedToken);
                 return generatedToken.AccessToken;
             }
@@ -74,8 +74,8 @@ namespace SELDELOR.Abby.TokenGeneration
             {
                 SystemEventLogger.WriteEntry("InitializeToken: " + ex.Message, SystemEventLogType.Abby, EventLogEntryType.Error);
             }
-            // Any exception above ends here, so callers get this fixed string instead of an error.
-            return "1234";
+            // Any exception above ends here, so callers get null instead of a token.
+            return null;
         }
 
 

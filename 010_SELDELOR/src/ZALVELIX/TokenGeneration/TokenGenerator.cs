@@ -43,12 +43,12 @@ namespace SELDELOR.ZALVELIX.TokenGeneration
         }
 
         /// <summary>
-        /// Never throws: any failure is logged and the fallback value is returned instead.
+        /// Never throws: any failure is logged and null is returned instead.
         /// </summary>
-        public string GetToken()
+        public string? GetToken()
         {
             // Token.
-            string token = "1234";
+            string? token = null;
 
             try
             {
@@ -68,6 +68,8 @@ namespace SELDELOR.ZALVELIX.TokenGeneration
                     {
                         // Regenerate token.
                         AccessTokenModel accessToken = GenerateToken();
+                        if (accessToken.AccessToken == null)
+                            throw new ApplicationException("No token was generated.");
 
                         // Save token. 
                         _kioskClient.UpdateToken(accessToken);
@@ -80,6 +82,8 @@ namespace SELDELOR.ZALVELIX.TokenGeneration
                 {
                     // Regenerate token.
                     AccessTokenModel accessToken = GenerateToken();
+                    if (accessToken.AccessToken == null)
+                        throw new ApplicationException("No token was generated.");
 
                     // Save token. 
                     _kioskClient.UpdateToken(accessToken);
@@ -90,8 +94,8 @@ namespace SELDELOR.ZALVELIX.TokenGeneration
             }
             catch (Exception ex)
             {
-                // Exceptions from reading or saving the stored token end up here and leave the
-                // fallback value in place.
+                // Exceptions from reading or saving the stored token end up here and leave null
+                // in place.
                 SystemEventLogger.WriteEntry("InitializeToken: " + ex.Message, SystemEventLogType.Ocr, EventLogEntryType.Error);
             }
 
