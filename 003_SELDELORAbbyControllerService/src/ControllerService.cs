@@ -275,7 +275,7 @@ internal class ControllerService : ServiceBase
         try
         {
             var deserialized = JsonSerializer.Deserialize<ConfigMessage>(e.MessageBody, _options);
-            _activeConfig = new ConfigMessage { ConfigDetails = deserialized?.ConfigDetails.Select(x => new ConfigDetailMessage
+            _activeConfig = new ConfigMessage { Description = deserialized?.Description, ConfigDetails = deserialized?.ConfigDetails.Select(x => new ConfigDetailMessage
             {
                 ControlTypeId = x.ControlTypeId,
                 ControlStyleType = new ControlStyleTypeMessage
@@ -543,8 +543,8 @@ internal class ControllerService : ServiceBase
     }
 
     /// <summary>
-    /// Clears the controller whenever the current one carries ControllerName, regardless of which
-    /// device was removed, then stops polling. The next display-active message restarts polling.
+    /// Clears the controller when the removed device is the adopted one, and then, or while none
+    /// is adopted, stops polling. The next display-active message restarts polling.
     /// </summary>
     private void RawControllerRemoved(object sender, RawGameController e)
     {
@@ -557,7 +557,7 @@ internal class ControllerService : ServiceBase
                 SystemEventLogger.WriteEntry(
                     "Controller Display Name (from event arg) is " + e.DisplayName + ")",
                     SystemEventLogType.ControllerService ,EventLogEntryType.Information);
-                if (_controller.DisplayName == ControllerName)
+                if (e == _controller)
                 {
                     _controller = null;
                     SystemEventLogger.WriteEntry(
@@ -565,7 +565,8 @@ internal class ControllerService : ServiceBase
                         EventLogEntryType.Information);
                 }
 
-                _polling?.Stop();
+                if (_controller == null)
+                    _polling?.Stop();
             }
         }
         catch (Exception ex)
