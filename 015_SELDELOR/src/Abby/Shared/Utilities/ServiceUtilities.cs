@@ -44,7 +44,7 @@ namespace SELDELOR.Abby.Shared.Utilities
                 var fullPath = Path.Combine(rootDrive, path, "SELDELOR.Abby." + GetServiceName(type) + ".exe");
                 var action = install ? "/i" : "/u";
 
-                var process = new Process
+                using var process = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {
