@@ -62,73 +62,73 @@ namespace SELDELOR.Abby.SystemEventLogging
         }
         #endregion
         #region Private Methods
-        private static string EventLogLiteral(SystemEventLogType queueName)
+        private static string EventLogLiteral(SystemEventLogType systemEntryType)
         {
             // An enum value not handled below yields an empty name, so a new SystemEventLogType
             // member must also get a case here.
-            var queue = string.Empty;
-            switch (queueName)
+            var logName = string.Empty;
+            switch (systemEntryType)
             {
                 case SystemEventLogType.Kiosk:
-                    queue = EventLogKiosk;
+                    logName = EventLogKiosk;
                     break;
                 case SystemEventLogType.StateMachineService:
-                    queue = EventLogStateMachineService;
+                    logName = EventLogStateMachineService;
                     break;
                 case SystemEventLogType.ControllerService:
-                    queue = EventLogControllerService;
+                    logName = EventLogControllerService;
                     break;
                 case SystemEventLogType.EventLog:
-                    queue = EventLogEventLog;
+                    logName = EventLogEventLog;
                     break;
                 case SystemEventLogType.WebAdministrator:
-                    queue = EventLogWebAdministrator;
+                    logName = EventLogWebAdministrator;
                     break;
                 case SystemEventLogType.KeepIISAliveService:
-                    queue = EventLogKeepIISAliveService;
+                    logName = EventLogKeepIISAliveService;
                     break;
                 case SystemEventLogType.SyncService:
-                    queue = EventLogSyncService;
+                    logName = EventLogSyncService;
                     break;
                 case SystemEventLogType.Install:
-                    queue = EventLogInstall;
+                    logName = EventLogInstall;
                     break;
                 case SystemEventLogType.ApiServices:
-                    queue = EventLogApiServices;
+                    logName = EventLogApiServices;
                     break;
                 case SystemEventLogType.UpdateInstaller:
-                    queue = EventLogUpdateInstaller;
+                    logName = EventLogUpdateInstaller;
                     break;
                 case SystemEventLogType.TokenGenerator:
-                    queue = EventLogTokenGenerator;
+                    logName = EventLogTokenGenerator;
                     break;
                 case SystemEventLogType.ABBY:
-                    queue = EventLogAbby;
+                    logName = EventLogAbby;
                     break;
                 case SystemEventLogType.Ultra_Wide_Band_Monitor:
-                    queue = EventLogUltraWideBandMonitor;
+                    logName = EventLogUltraWideBandMonitor;
                     break;
                 case SystemEventLogType.Error:
-                    queue = EventLogError;
+                    logName = EventLogError;
                     break;
                 case SystemEventLogType.Updates:
-                    queue = EventLogUpdates;
+                    logName = EventLogUpdates;
                     break;
                 case SystemEventLogType.MediaSync:
-                    queue = EventLogMediaSync;
+                    logName = EventLogMediaSync;
                     break;
                 case SystemEventLogType.Ocr:
-                    queue = EventLogOcr;
+                    logName = EventLogOcr;
                     break;
                 case SystemEventLogType.Create_Database:
-                    queue = EventLogCreateDatabase;
+                    logName = EventLogCreateDatabase;
                     break;
                 case SystemEventLogType.Exception:
-                    queue = EventLogException;
+                    logName = EventLogException;
                     break;
             }
 
-            return queue;
+            return logName;
         }
 
         private static int Initialize(EventLog eventLog, string name)
