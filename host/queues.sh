@@ -3,5 +3,5 @@
 set -e
 cd "$(dirname "$0")/.."
 bash host/rabbitmq.sh
-bin=018_SELDELORZALVELIXMessageQueuing/bin/Debug/net48
+bin=SELDELOR.ZALVELIX.MessageQueuing/bin/Debug/net48
 csharp -r:$bin/RabbitMQ.Client.dll -r:$bin/SELDELOR.ZALVELIX.MessageQueuing.dll host/create-queues.cs
