@@ -7,7 +7,7 @@ using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.RestartTrigger
 {
-    internal abstract class Program
+    internal static class Program
     {
         private static void Main()
         {
