@@ -5,7 +5,7 @@ using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.ZALVELIX.UpdateInstallerUpdater
 {
-    abstract class Program
+    static class Program
     {
         static void Main()
         {
@@ -21,7 +21,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstallerUpdater
                 //Update Installer updates
 
                 var srcDir = Path.Combine(sDrive, @"Deployments\ScheduledTasks\UpdateInstaller\1.0.0.0") + @"\";
-                var updateDir = Path.Combine(srcDir, ("Updates"));
+                var updateDir = Path.Combine(srcDir, "Updates");
 
                 if (Directory.Exists(updateDir))
                 {
@@ -44,7 +44,7 @@ namespace SELDELOR.ZALVELIX.UpdateInstallerUpdater
                 //Update Reporter Updates
 
                 srcDir = Path.Combine(sDrive, @"Deployments\UI\UpdateReporter\1.0.0.0") + @"\";
-                updateDir = Path.Combine(srcDir, ("Updates"));
+                updateDir = Path.Combine(srcDir, "Updates");
 
                 if (Directory.Exists(updateDir))
                 {
