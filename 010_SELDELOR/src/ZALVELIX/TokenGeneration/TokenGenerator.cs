@@ -169,7 +169,7 @@ namespace SELDELOR.ZALVELIX.TokenGeneration
             try
             {
                 // Set the allowed minutes to be subtracted.
-                double minutes = Convert.ToDouble(-10);
+                double minutes = -10;
 
                 // Update date time. 
                 expiryDate = expiryDate.AddMinutes(minutes);
