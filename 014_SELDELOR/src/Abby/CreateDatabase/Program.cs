@@ -5,7 +5,7 @@ using SELDELOR.Abby.SystemEventLogging;
 
 namespace SELDELOR.Abby.CreateDatabase
 {
-    internal abstract class Program
+    internal static class Program
     {
         private static void Main()
         {
