@@ -3,9 +3,9 @@ using SELDELOR.Abby.MediaSync;
 namespace SELDELOR.Abby.Sync
 {
    /// <summary>
-   /// Abstract so the class is never instantiated; only static Main runs.
+   /// Static, so the class is never instantiated; only Main runs.
    /// </summary>
-   internal abstract class Program
+   internal static class Program
    {
       private static void Main()
       {
