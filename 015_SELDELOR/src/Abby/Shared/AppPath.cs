@@ -8,7 +8,7 @@ namespace SELDELOR.Abby.Shared
         /// <summary>
         /// Root of the base directory, e.g. C:\ when running from C:\Kiosk\bin\.
         /// </summary>
-        public static string RootDrive = System.IO.Path.GetPathRoot(System.AppDomain.CurrentDomain.BaseDirectory);
-        public static string RootFolder = System.AppDomain.CurrentDomain.BaseDirectory;
+        public static string RootDrive = Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory);
+        public static string RootFolder = AppDomain.CurrentDomain.BaseDirectory;
     }
 }

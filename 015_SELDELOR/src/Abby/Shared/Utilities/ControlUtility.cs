@@ -10,11 +10,11 @@ namespace SELDELOR.Abby.Shared.Utilities
         public static int GetSensorStepValue(int val)
         {
             var sensorStepVal = -1;
-            if (val >= 200 - StepTolerance / 2 && val <= 200 + StepTolerance / 2) sensorStepVal = 200; 
-            else if (val >= 400 - StepTolerance / 2 && val <= 400 + StepTolerance / 2) sensorStepVal = 400; 
-            else if (val >= 600 - StepTolerance / 2 && val <= 600 + StepTolerance / 2) sensorStepVal = 600; 
-            else if (val >= 800 - StepTolerance / 2 && val <= 800 + StepTolerance / 2) sensorStepVal = 800; 
-            else if (val >= 999 - StepTolerance) sensorStepVal = 999; 
+            if (val >= (int)RotationSensorStep.Step0 - StepTolerance / 2 && val <= (int)RotationSensorStep.Step0 + StepTolerance / 2) sensorStepVal = (int)RotationSensorStep.Step0; 
+            else if (val >= (int)RotationSensorStep.Step1 - StepTolerance / 2 && val <= (int)RotationSensorStep.Step1 + StepTolerance / 2) sensorStepVal = (int)RotationSensorStep.Step1; 
+            else if (val >= (int)RotationSensorStep.Step2 - StepTolerance / 2 && val <= (int)RotationSensorStep.Step2 + StepTolerance / 2) sensorStepVal = (int)RotationSensorStep.Step2; 
+            else if (val >= (int)RotationSensorStep.Step3 - StepTolerance / 2 && val <= (int)RotationSensorStep.Step3 + StepTolerance / 2) sensorStepVal = (int)RotationSensorStep.Step3; 
+            else if (val >= (int)RotationSensorStep.StepMax - StepTolerance) sensorStepVal = (int)RotationSensorStep.StepMax; 
             return sensorStepVal;
         }
     }
