@@ -185,8 +185,8 @@ internal class ControllerService : ServiceBase
             // PollingElapsed already filters the same way, so this is a second guard.
             switch (controlStyleTypeId)
             {
-                case 2 when !state:
-                case 3 when state:
+                case ControlStyleTypeId.OnOnly when !state:
+                case ControlStyleTypeId.OffOnly when state:
                     return; // skip processing when a momentary button is not in its triggering state
             }
 
@@ -259,9 +259,9 @@ internal class ControllerService : ServiceBase
         // get current reading so we will have something to use for comparisons in the polling event
         _buttonReading = new bool[_buttonCount];
         // Only button states are used; the switch and axis arrays are passed empty.
-        var x1 = Array.Empty<GameControllerSwitchPosition>();
-        var x2 = Array.Empty<double>();
-        _controller.GetCurrentReading(_buttonReading, x1, x2);
+        var switchReading = Array.Empty<GameControllerSwitchPosition>();
+        var axisReading = Array.Empty<double>();
+        _controller.GetCurrentReading(_buttonReading, switchReading, axisReading);
 
         LogCurrentReading();
     }
@@ -337,13 +337,11 @@ internal class ControllerService : ServiceBase
     /// </summary>
     private static string CreateMessageBodyFromButton(int sensorId, int sensorValue)
     {
-        var controller = new Tuple<int, int>(sensorId, sensorValue);
         var messageOptions = new JsonSerializerOptions
         {
             PropertyNameCaseInsensitive = true, IncludeFields = true
         };
-        var messageBody = JsonSerializer.Serialize(controller, messageOptions);
-        return messageBody;
+        return JsonSerializer.Serialize(new Tuple<int, int>(sensorId, sensorValue), messageOptions);
     }
 
     private void PollingElapsed(object sender, EventArgs e)
@@ -364,9 +362,9 @@ internal class ControllerService : ServiceBase
             {
                 // get the current polling reading
                 var currentReading = new bool[_buttonCount];
-                var x1 = Array.Empty<GameControllerSwitchPosition>();
-                var x2 = Array.Empty<double>();
-                _controller.GetCurrentReading(currentReading, x1, x2);
+                var switchReading = Array.Empty<GameControllerSwitchPosition>();
+                var axisReading = Array.Empty<double>();
+                _controller.GetCurrentReading(currentReading, switchReading, axisReading);
 
                 // if there is no change from previous reading, there is nothing to process
                 var noChange = _buttonReading.SequenceEqual(currentReading);
@@ -414,16 +412,16 @@ internal class ControllerService : ServiceBase
 
                     switch (config.ControlStyleType.Id)
                     {
-                        case 1: // if this is a toggle button, then auto changes can occur
+                        case ControlStyleTypeId.OnOff: // if this is a toggle button, then auto changes can occur
                             controlButtonHasChanged[i] = pollingButtonValues[i] != currentButtonValues[i];
                             break;
-                        case 2: // control actions only occur when momentary switch is pressed
+                        case ControlStyleTypeId.OnOnly: // control actions only occur when momentary switch is pressed
                             controlButtonHasChanged[i] = (
                                 pollingButtonValues[i]
                                 && !currentButtonValues[i]
                                 );
                             break;
-                        case 3: // control actions only occur when momentary switch is released
+                        case ControlStyleTypeId.OffOnly: // control actions only occur when momentary switch is released
                             controlButtonHasChanged[i] = (
                                 currentButtonValues[i]
                                 && !pollingButtonValues[i]
@@ -435,8 +433,8 @@ internal class ControllerService : ServiceBase
                 // A control message goes out only when exactly one configured button changed in
                 // this tick. Simultaneous changes send nothing, and because the baseline was
                 // already replaced, later ticks do not report them either.
-                var result = controlButtonHasChanged.Count(b => b);
-                if (result == 1)
+                var changedCount = controlButtonHasChanged.Count(b => b);
+                if (changedCount == 1)
                 {
                     if (_verboseLogging)
                         LogCurrentReading();
@@ -484,10 +482,9 @@ internal class ControllerService : ServiceBase
     /// </summary>
     private ConfigDetailMessage GetConfigDetail(int controlTypeId)
     {
-        var sensorConfig = _activeConfig.ConfigDetails.All(cd => cd.ControlTypeId != controlTypeId)
+        return _activeConfig.ConfigDetails.All(cd => cd.ControlTypeId != controlTypeId)
             ? null
             : _activeConfig.ConfigDetails.Single(cd => cd.ControlTypeId == controlTypeId);
-        return sensorConfig;
     }
 
     /// <summary>
@@ -503,8 +500,7 @@ internal class ControllerService : ServiceBase
         {
             PropertyNameCaseInsensitive = true, IncludeFields = true
         };
-        var messageBody = JsonSerializer.Serialize(message, messageOptions);
-        return messageBody;
+        return JsonSerializer.Serialize(message, messageOptions);
     }
 
     /// <summary>
@@ -595,9 +591,7 @@ internal class ControllerService : ServiceBase
     /// </summary>
     private static int GetDecimalValue(IReadOnlyList<bool> buttonReading)
     {
-        var binaryString = GetBinaryString(buttonReading);
-        var result = Convert.ToInt32(binaryString, 2);
-        return result;
+        return Convert.ToInt32(GetBinaryString(buttonReading), 2);
     }
 
     private static string GetBinaryString(IReadOnlyList<bool> buttonReading)
@@ -630,7 +624,7 @@ internal class ControllerService : ServiceBase
 
                 switch (config.ControlStyleType.Id)
                 {
-                    case 1:
+                    case ControlStyleTypeId.OnOff:
                         var onOffValue = _buttonReading[i] ? "ON" : "OFF";
                         onOff.AppendLine($"On/Off Button {i} is {onOffValue}");
                         break;
