@@ -74,21 +74,20 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
                 return;
             }
 
-            // The setting is in seconds despite the variable name. A missing setting converts to
-            // 0, and non-numeric text throws.
-            var readFrequencyInMilliSeconds = Convert.ToInt32(ConfigurationManager.AppSettings["ReadFrequencySeconds"]);
+            // A missing setting converts to 0, and non-numeric text throws.
+            var readFrequencyInSeconds = Convert.ToInt32(ConfigurationManager.AppSettings["ReadFrequencySeconds"]);
             _tagFileName = ConfigurationManager.AppSettings["TagFileName"];
 
             SystemEventLogger.WriteEntry("Configured file name that stores nearby tags: " + _tagFileName, SystemEventLogType.Ultra_Wide_Band_Monitor, EventLogEntryType.Information);
             // This is logged before the range check below, so it can differ from the interval
             // actually used.
-            SystemEventLogger.WriteEntry($"Configured read frequency: Every {readFrequencyInMilliSeconds} seconds", SystemEventLogType.Ultra_Wide_Band_Monitor, EventLogEntryType.Information);
+            SystemEventLogger.WriteEntry($"Configured read frequency: Every {readFrequencyInSeconds} seconds", SystemEventLogType.Ultra_Wide_Band_Monitor, EventLogEntryType.Information);
 
             // Values outside 1 to 60 seconds, including the 0 from a missing setting, fall back to
             // 2 seconds.
-            if (readFrequencyInMilliSeconds is < 1 or > 60)
+            if (readFrequencyInSeconds is < 1 or > 60)
             {
-                readFrequencyInMilliSeconds = 2;
+                readFrequencyInSeconds = 2;
             }
 
 
@@ -117,7 +116,7 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
             _messageQueueUwbTagWatcher = new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.UwbTagWatcher });
             // Display-status messages drive the idle fallback in
             // MessageReceivedDisplayUltraWideBandWatcher.
-            var displayWatcherQueue = new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.UwbTagDisplayStatus, MessageReceivedCallback = MessageReceivedDisplayUltraWideBandWatcher });
+            new CustomMessageQueue(new CustomMessageQueueArgs { QueueName = MessageQueueType.UwbTagDisplayStatus, MessageReceivedCallback = MessageReceivedDisplayUltraWideBandWatcher });
 
             //Call the WEB API and get a list of residents with an assigned UWB tag (filter for those with a tag).
             _residentMessages = LoadResidentMessageList();
@@ -130,10 +129,10 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
             }
 
             // Seconds to milliseconds: a setting of 5 gives 5000.
-            _timer = new Timer(readFrequencyInMilliSeconds * 1000);
+            _timer = new Timer(readFrequencyInSeconds * 1000);
             _timer.Elapsed += TimerElapsed;
 
-            SystemEventLogger.WriteEntry($"Starting timer with {readFrequencyInMilliSeconds * 1000} milliseconds", SystemEventLogType.Ultra_Wide_Band_Monitor, EventLogEntryType.Information);
+            SystemEventLogger.WriteEntry($"Starting timer with {readFrequencyInSeconds * 1000} milliseconds", SystemEventLogType.Ultra_Wide_Band_Monitor, EventLogEntryType.Information);
             _timer.Start();
         }
 
@@ -358,7 +357,7 @@ namespace SELDELOR.ZALVELIX.UltraWideBandWatcherService
                     .Select(r => new ResidentMessage
                     {
                         Id = r.Id,
-                        Name = ($"{r.FirstName} {r.LastName}").Trim(),
+                        Name = $"{r.FirstName} {r.LastName}".Trim(),
                         LanguageId = r.LanguageId ?? _languageId,
                         UWBTagId = r.UWBTagId.ToUpper()
                     }).ToList();
