@@ -259,8 +259,8 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     throw new ApplicationException($"{InstallFile} of {messageBase} {level} failed with exit code {process.ExitCode}");
             }
 
-            var lblUpdateLevel = updateType == UpdateType.Functional ? "Update" : "Activity";
-            SystemEventLogger.WriteEntry($"{lblUpdateLevel} {level} has been installed", SystemEventLogType.Updates,
+            var levelName = updateType == UpdateType.Functional ? "Update" : "Activity";
+            SystemEventLogger.WriteEntry($"{levelName} {level} has been installed", SystemEventLogType.Updates,
                 EventLogEntryType.Information);
         }
 
@@ -303,12 +303,12 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
                     process.WaitForExit();
                 }
 
-                SystemEventLogger.WriteEntry($"Legacy activity url update has been installed.", SystemEventLogType.Updates,
+                SystemEventLogger.WriteEntry("Legacy activity url update has been installed.", SystemEventLogType.Updates,
                     EventLogEntryType.Information);
             }
             else
             {
-                SystemEventLogger.WriteEntry($"Legacy activity update zip has been removed.", SystemEventLogType.Updates,
+                SystemEventLogger.WriteEntry("Legacy activity update zip has been removed.", SystemEventLogType.Updates,
                     EventLogEntryType.Warning);
             }
         }
@@ -367,8 +367,8 @@ namespace SELDELOR.ZALVELIX.UpdateInstaller
         {
             if (label.InvokeRequired)
             {
-                var d = new SetLabelTextCallback(SetLabelText);
-                Invoke(d, new object[] {label, text, isError});
+                var callback = new SetLabelTextCallback(SetLabelText);
+                Invoke(callback, new object[] {label, text, isError});
             }
             else
             {
