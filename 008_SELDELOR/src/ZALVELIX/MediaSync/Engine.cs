@@ -68,9 +68,9 @@ namespace SELDELOR.ZALVELIX.MediaSync
 
             // The drive root of the application folder, e.g. "C:\". The Phidget service path is
             // resolved relative to it.
-            _rootDrive = Path.GetPathRoot(System.AppDomain.CurrentDomain.BaseDirectory);
+            _rootDrive = Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory);
 
-            _pathJsonFile = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, JsonFilename);
+            _pathJsonFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, JsonFilename);
             if (File.Exists(_pathJsonFile))
             {
                 // Any cache left over from an earlier process is discarded, so the first sync
@@ -99,7 +99,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
             // including the early returns.
             IsSyncing = true;
 
-            bool isErrorOne;
+            bool isAnyError;
             try
             {
                 IMediaPathTypesClient mediaPathTypesClient = new MediaPathTypesClient();
@@ -148,18 +148,18 @@ namespace SELDELOR.ZALVELIX.MediaSync
 
                 bool isError;
                 sbSuccess.Append(SyncKiosk(kiosk, out isError));
-                isErrorOne = isError;
+                isAnyError = isError;
 
                 sbSuccess.Append(SyncAmbientInvitations(syncInvitations, out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 sbSuccess.Append(SyncLanguageExpressions(syncData.MediaPathTypes.ToArray(), syncData.InteractiveActivities.ToArray(), syncData.TextResources.ToArray(), out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 // Residents are synced twice. This first pass only adds and updates, before media
@@ -167,37 +167,37 @@ namespace SELDELOR.ZALVELIX.MediaSync
                 // delete pass runs after profiles, once the media records of removed residents are
                 // gone.
                 sbSuccess.Append(SyncResidents(residents, true, out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 sbSuccess.Append(SyncMedia(mediaModels, thumbnailFolders, out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 sbSuccess.Append(SyncProfiles(profileModels, mediaModels, thumbnailFolders, out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 // Delete pass: local residents whose Id is missing from the server list are
                 // removed. It must stay after SyncProfiles so their media records are already
                 // cleared.
                 sbSuccess.Append(SyncResidents(residents, false, out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 //Neither sync media or sync profiles are constructed to remove orphaned folders - we do that here
                 sbSuccess.Append(DeleteFiles(MediaSourcePath.MediaRoot, Array.Empty<SyncModel>(), out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 // DeleteFolders removes every folder not named here, with all its contents. A
@@ -205,9 +205,9 @@ namespace SELDELOR.ZALVELIX.MediaSync
                 // thumbnail folders are added because AssembleFolderList does not produce them.
                 var directoriesToKeep = AssembleFolderList().Union(thumbnailFolders).ToArray();
                 sbSuccess.Append(DeleteFolders(MediaSourcePath.MediaRoot, directoriesToKeep, out isError));
-                if (!isErrorOne)
+                if (!isAnyError)
                 {
-                    isErrorOne = isError;
+                    isAnyError = isError;
                 }
 
                 // Runs whenever no exception reached the outer catch. Each section catches its own
@@ -217,7 +217,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
             }
             catch (Exception ex)
             {
-                isErrorOne = true;
+                isAnyError = true;
                 sbSuccess.Append("ERROR - The following error occurred during the sync:</br>" + ex.Message);
             }
             finally
@@ -234,7 +234,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
 
             // The whole run is logged as Error if any section failed, so the success lines of the
             // same run share that entry type.
-            WriteToEventLog(sbSuccess, isErrorOne);
+            WriteToEventLog(sbSuccess, isAnyError);
         }
 
         private IEnumerable<SyncModel> MapFromMedia(IEnumerable<ResidentModel> residents)
@@ -477,15 +477,15 @@ namespace SELDELOR.ZALVELIX.MediaSync
                     // A local record matches on resident, path type, response type and filename.
                     // Only the title is updated in place; any other difference creates a new
                     // record, and the old one is dropped as obsolete below.
-                    var matchedOnNameToMfimg = mediaFilesLocal.FirstOrDefault(mf =>
+                    var matchedOnName = mediaFilesLocal.FirstOrDefault(mf =>
                         mf.ResidentId == s.ResidentId && mf.MediaPathTypeId == s.MediaPathTypeId &&
                         mf.ResponseTypeId == s.ResponseTypeId && mf.Filename == s.Filename);
-                    if (matchedOnNameToMfimg != null)
+                    if (matchedOnName != null)
                     {
-                        if (matchedOnNameToMfimg.Title != s.Title)
+                        if (matchedOnName.Title != s.Title)
                         {
-                            matchedOnNameToMfimg.Title = s.Title;
-                            UpdateMediaFile(matchedOnNameToMfimg);
+                            matchedOnName.Title = s.Title;
+                            UpdateMediaFile(matchedOnName);
                         }
                     }
                     else
@@ -498,7 +498,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                         }
                         else
                         {
-                            AddEventLog(s.FullName, SELDELOR.Abby.Shared.SyncEventLogTypeId.Add, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.File);
+                            AddEventLog(s.FullName, SyncEventLogTypeId.Add, SyncEventLogItemTypeId.File);
                             sb.Append("File '" + s.FullName + "' was added.</br>");
                         }
                     }
@@ -1046,7 +1046,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                             File.Delete(file);
                             sb.Append("File '" + current + "' was removed.</br>");
 
-                            AddEventLog(fileInfo.FullName, SELDELOR.Abby.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.File);
+                            AddEventLog(fileInfo.FullName, SyncEventLogTypeId.HardDelete, SyncEventLogItemTypeId.File);
                         }
                         catch (Exception ex)
                         {
@@ -1116,7 +1116,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                         current = currentDir;
                         sb.Append("Path '" + currentDir + "' was removed.</br>");
 
-                        AddEventLog(current, SELDELOR.Abby.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.Folder);
+                        AddEventLog(current, SyncEventLogTypeId.HardDelete, SyncEventLogItemTypeId.Folder);
                     }
                     else
                     {
@@ -1261,7 +1261,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
 
             // ErrorSeverity is 1 when any error message was captured and null otherwise.
             // IsModified stays false on error.
-            var status = new KioskStatus { IsModified = isModified, ErrorMessage = errMsg, ErrorSeverity = string.IsNullOrEmpty(errMsg) ? null : (int?)1 };
+            var status = new KioskStatus { IsModified = isModified, ErrorMessage = errMsg, ErrorSeverity = string.IsNullOrEmpty(errMsg) ? null : 1 };
             return status;
         }
 
@@ -1312,7 +1312,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                     Id = mf.Id,
                     Container = container,
                     MediaPathTypeId = pt.Id,
-                    ResponseTypeId = (int)rt.Id,
+                    ResponseTypeId = rt.Id,
                     Filename = mf.Filename,
                     Title = mf.Title
                 };
@@ -1398,7 +1398,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                     var fullName = Path.Combine(MediaSourcePath.MediaRoot, containerName, destination, deletedFile.Filename);
                     // The second argument is true only for resident media (ResidentId not 0).
                     _mediaFilesClient.Delete(deletedFile.Id, deletedFile.ResidentId != 0);
-                    AddEventLog(fullName, SELDELOR.Abby.Shared.SyncEventLogTypeId.HardDelete, SELDELOR.Abby.Shared.SyncEventLogItemTypeId.File);
+                    AddEventLog(fullName, SyncEventLogTypeId.HardDelete, SyncEventLogItemTypeId.File);
                 }
             }
             catch (Exception ex)
@@ -1434,7 +1434,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                     // Kiosk containers ("k-…") map to folder "0" and resident containers drop the
                     // "r-" prefix, e.g. "r-12" becomes "Profiles\12". This matches the resident Id
                     // 0 that MapFromMedia gives linked kiosk media.
-                    container = (!fileItem.Container.Contains("k-")) ? fileItem.Container.Replace("r-", string.Empty) : (0).ToString();
+                    container = (!fileItem.Container.Contains("k-")) ? fileItem.Container.Replace("r-", string.Empty) : "0";
                     var folder = Path.Combine(MediaSourcePath.MediaRoot, "Profiles", container);
                     if (!folderList.Contains(folder))
                     {
@@ -1442,26 +1442,26 @@ namespace SELDELOR.ZALVELIX.MediaSync
                     }
                 }
 
-                var folder3 = (isSharedLibrary) ? Path.Combine("SharedLibrary") : Path.Combine("Profiles", container);
+                var containerFolder = (isSharedLibrary) ? "SharedLibrary" : Path.Combine("Profiles", container);
 
                 var path = _mediaPathTypes.FirstOrDefault(pt => pt.Id == fileItem.MediaPathTypeId)?.Path ?? string.Empty;
-                var folder2 = Path.Combine(MediaSourcePath.MediaRoot, folder3, path);
-                if (!folderList.Contains(folder2))
+                var pathTypeFolder = Path.Combine(MediaSourcePath.MediaRoot, containerFolder, path);
+                if (!folderList.Contains(pathTypeFolder))
                 {
-                    folderList.Add(folder2);
+                    folderList.Add(pathTypeFolder);
                 }
 
                 // Adds every level of a nested media path so that no intermediate folder gets
                 // deleted. Example: "Media\Photos" adds "…\Media" and then "…\Media\Photos".
                 var folders = path.Split('\\');
                 var folderName = string.Empty;
-                foreach (var folder4 in folders)
+                foreach (var pathPart in folders)
                 {
-                    folderName += (folderName.Length == 0) ? folder4 : "\\" + folder4;
-                    var folder5 = Path.Combine(MediaSourcePath.MediaRoot, folder3, folderName);
-                    if (!folderList.Contains(folder5))
+                    folderName += (folderName.Length == 0) ? pathPart : "\\" + pathPart;
+                    var nestedFolder = Path.Combine(MediaSourcePath.MediaRoot, containerFolder, folderName);
+                    if (!folderList.Contains(nestedFolder))
                     {
-                        folderList.Add(folder5);
+                        folderList.Add(nestedFolder);
                     }
                 }
             }
@@ -1517,18 +1517,18 @@ namespace SELDELOR.ZALVELIX.MediaSync
                 var cleanLogText = logText.ToString().Replace(CR, Environment.NewLine).ToCharArray();
                 var chars = cleanLogText.ToList();
                 var max = chars.Count;
-                var lengthCount = 0;
+                var lineBreakCount = 0;
                 var thisLogText = new StringBuilder();
-                for (var ii = 0; ii < max; ii++)
+                for (var i = 0; i < max; i++)
                 {
-                    var currentChar = chars[ii];
-                    if (IsNewLine(chars, ii))
+                    var currentChar = chars[i];
+                    if (IsNewLine(chars, i))
                     {
-                        lengthCount += 1;
+                        lineBreakCount += 1;
 
                         // When a batch is full it is written and the counter restarts. The
                         // line-break character that triggered the flush is not appended.
-                        if (lengthCount <= 100)
+                        if (lineBreakCount <= 100)
                         {
                             thisLogText.Append(currentChar);
                         }
@@ -1536,7 +1536,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
                         {
                             SystemEventLogger.WriteEntry(thisLogText.ToString(), SystemEventLogType.MediaSync, (isError) ? EventLogEntryType.Error : EventLogEntryType.Information);
                             thisLogText.Clear();
-                            lengthCount = 0;
+                            lineBreakCount = 0;
                         }
                     }
                     else
