@@ -17,19 +17,19 @@ namespace SELDELOR.ZALVELIX.Display
             return (CefSharpContextMenu.MenuHandler)dependencyObject.GetValue(MenuHandlerProperty);
         }
 
-        public static void SetMenuHandler(DependencyObject dependencyObject, CefSharpContextMenu.MenuHandler body)
+        public static void SetMenuHandler(DependencyObject dependencyObject, CefSharpContextMenu.MenuHandler menuHandler)
         {
-            dependencyObject.SetValue(MenuHandlerProperty, body);
+            dependencyObject.SetValue(MenuHandlerProperty, menuHandler);
         }
 
         private static void OnMenuHandlerChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var _Instance = d as ChromiumWebBrowser;
+			var browser = d as ChromiumWebBrowser;
 			// Other element types are ignored; clearing the property passes null through, removing
 			// the handler.
-			if (_Instance == null)
+			if (browser == null)
 				return;
-			_Instance.MenuHandler = e.NewValue as CefSharpContextMenu.MenuHandler;
+			browser.MenuHandler = e.NewValue as CefSharpContextMenu.MenuHandler;
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
         /// arguments. Case-insensitive names let incoming JSON use any casing.
         /// </summary>
         private readonly JsonSerializerOptions _options = new() { PropertyNameCaseInsensitive = true, IncludeFields = true };
-        private CefSharp.Wpf.IWpfWebBrowser _webBrowser;
+        private IWpfWebBrowser _webBrowser;
         private string _browserUrl;
         private string[] _files;
         private bool _showCloseButton;
@@ -49,7 +49,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
         private int _sensorValue;
         private int _maxMediaIndex;
         private string _residentName;
-        private CefSharpContextMenu.MenuHandler _menuHandler;
+        private MenuHandler _menuHandler;
 
         #endregion
 
@@ -69,7 +69,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
 
             // Incoming state-engine messages are delivered to StateEngineDisplayReceived through
             // this queue's callback.
-            CustomMessageQueue mq = new CustomMessageQueue(queueOptions);
+            new CustomMessageQueue(queueOptions);
 
             // The name is shown for 3 seconds. Elapsed runs on a thread-pool thread, and the
             // handler stops the timer so it acts once per Start.

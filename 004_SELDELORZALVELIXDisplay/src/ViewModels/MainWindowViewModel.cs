@@ -7,7 +7,7 @@ public class MainWindowViewModel : BindableBase, IRegionMemberLifetime
 {
 
     #region Fields
-    private string _mainWindowMainWindowTitle = "SELDELOR ABBY v21";
+    private string _mainWindowTitle = "SELDELOR ABBY v21";
     #endregion
 
     #region Properties
@@ -16,10 +16,10 @@ public class MainWindowViewModel : BindableBase, IRegionMemberLifetime
     /// </summary>
     public string MainWindowTitle
     {
-        get => _mainWindowMainWindowTitle;
+        get => _mainWindowTitle;
         // SetProperty notifies bindings only when the title actually changes, so the window title
         // refreshes on each real change.
-        set => SetProperty(ref _mainWindowMainWindowTitle, value);
+        set => SetProperty(ref _mainWindowTitle, value);
     }
 
     public string ApplicationVersion

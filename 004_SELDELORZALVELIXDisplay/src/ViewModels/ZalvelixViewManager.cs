@@ -45,8 +45,7 @@ namespace SELDELOR.ZALVELIX.Display.ViewModels
                     }
                     break;
                 default:
-                    var viewHandler = new ContentViewsHandler(_containerProvider, _regionManager);
-                    viewHandler?.HandleView();
+                    new ContentViewsHandler(_containerProvider, _regionManager).HandleView();
                     break;
             }
         }
