@@ -7,7 +7,7 @@ namespace SELDELOR.Abby.Kiosk
     /// </summary>
     public interface IScreenHandlerHelper
     {
-        System.Windows.Forms.Screen GetCurrentScreen(System.Windows.Window window);
+        System.Windows.Forms.Screen GetCurrentScreen(Window window);
         System.Windows.Forms.Screen GetScreen(int requestedScreen);
     }
 }

@@ -47,7 +47,7 @@ namespace SELDELOR.Abby.Kiosk.ViewModels
         public ContentViewModel(IRegionManager regionManager) : base(regionManager)
         {
             // Each message on the state engine queue is handled by StateEngineDisplayReceived.
-            var customMessageQueue = new CustomMessageQueue(new CustomMessageQueueArgs
+            new CustomMessageQueue(new CustomMessageQueueArgs
             {
                 QueueName = MessageQueueType.StateEngineMessageQueue,
                 MessageReceivedCallback = new EventHandler<MessageEventArgs>(StateEngineDisplayReceived)
@@ -358,8 +358,8 @@ namespace SELDELOR.Abby.Kiosk.ViewModels
                                     _indexMedia = 0;
                                     if (_files.Any())
                                     {
-                                        var data1 = JsonSerializer.Serialize(new UrlContainer { Url = _files[_indexMedia] }, _options);
-                                        _webBrowser.ExecuteScriptAsync($"playMedia({data1});");
+                                        var playerUrl = JsonSerializer.Serialize(new UrlContainer { Url = _files[_indexMedia] }, _options);
+                                        _webBrowser.ExecuteScriptAsync($"playMedia({playerUrl});");
                                         // Only fun videos get a close button; songs play without
                                         // one.
                                         ShowCloseButton = DisplayState.CaregiverOpenContentType == CaregiverOpenContentType.FunVideo;

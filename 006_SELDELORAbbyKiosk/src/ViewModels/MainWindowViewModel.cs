@@ -8,12 +8,12 @@ namespace SELDELOR.Abby.Kiosk.ViewModels
     /// </summary>
     public class MainWindowViewModel : BindableBase, IRegionMemberLifetime
     {
-        private string _mainWindowMainWindowTitle = "SELDELOR Abby v3.0";
+        private string _mainWindowTitle = "SELDELOR Abby v3.0";
 
         public string MainWindowTitle
         {
-            get => _mainWindowMainWindowTitle;
-            set => SetProperty(ref _mainWindowMainWindowTitle, value);
+            get => _mainWindowTitle;
+            set => SetProperty(ref _mainWindowTitle, value);
         }
 
         public string ApplicationVersion
