@@ -109,11 +109,11 @@ namespace SELDELOR.Abby.API.Services
 			string errMsg = null;
 			try
 			{
-				var selpathType = await Context.MediaPathType.FirstOrDefaultAsync(pt => pt.Id == id);
+				var dbPathType = await Context.MediaPathType.FirstOrDefaultAsync(pt => pt.Id == id);
 
-				if (selpathType != null)
+				if (dbPathType != null)
 				{
-					selpathType.Description = pathType.Description;
+					dbPathType.Description = pathType.Description;
 					await Context.SaveChangesAsync();
 				}
 			}
@@ -137,16 +137,16 @@ namespace SELDELOR.Abby.API.Services
 			try
 			{
 				foreach(var d in descriptions) {
-					var selpathType = await Context.MediaPathType.FirstOrDefaultAsync(pt => pt.Id == d.Id);
+					var dbPathType = await Context.MediaPathType.FirstOrDefaultAsync(pt => pt.Id == d.Id);
 
-					if (selpathType != null)
+					if (dbPathType != null)
 					{
-						selpathType.Description = d.Description;
-						selpathType.ShortDescription = d.ShortDescription;
-						selpathType.LongDescription = d.LongDescription;
-						selpathType.SummaryLabel = d.SummaryLabel;
-						selpathType.SummaryLabelPlural = d.SummaryLabelPlural;
-						selpathType.SortOrder = d.SortOrder;
+						dbPathType.Description = d.Description;
+						dbPathType.ShortDescription = d.ShortDescription;
+						dbPathType.LongDescription = d.LongDescription;
+						dbPathType.SummaryLabel = d.SummaryLabel;
+						dbPathType.SummaryLabelPlural = d.SummaryLabelPlural;
+						dbPathType.SortOrder = d.SortOrder;
 						// Each row is saved on its own. A failure part way leaves the earlier rows
 						// already saved.
 						await Context.SaveChangesAsync();
@@ -170,11 +170,11 @@ namespace SELDELOR.Abby.API.Services
 			string errMsg = null;
 			try
 			{
-				var selpathType = await Context.MediaPathType.FindAsync(id);
+				var dbPathType = await Context.MediaPathType.FindAsync(id);
 
-				if (selpathType != null)
+				if (dbPathType != null)
 				{
-					Context.MediaPathType.Remove(selpathType);
+					Context.MediaPathType.Remove(dbPathType);
 					await Context.SaveChangesAsync();
 				}
 			}

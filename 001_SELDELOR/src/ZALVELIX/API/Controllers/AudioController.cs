@@ -24,7 +24,7 @@ namespace SELDELOR.ZALVELIX.API.Controllers
         [Route("file/{mediaFileId}/resident/{residentId}")]
         public async Task<HttpResponseMessage> Get(int mediaFileId, int residentId)
         {
-            var mediaFileModel = (await _mediaFileService.GetById(mediaFileId, residentId != 0));
+            var mediaFileModel = await _mediaFileService.GetById(mediaFileId, residentId != 0);
             var mediaPath = GetFullPath(mediaFileModel.IsLinked, mediaFileModel.MediaPathType.Path, mediaFileModel.Filename, residentId);
             var streamer = new AudioStreamer(mediaPath);
             var extension = Path.GetExtension(mediaFileModel.Filename)?.Replace(".", string.Empty);

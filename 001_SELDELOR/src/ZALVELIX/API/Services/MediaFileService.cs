@@ -330,7 +330,7 @@ namespace SELDELOR.ZALVELIX.API.Services
             ResponseTypeMediaFiles model = null;
             try
             {
-                MediaFileModel mfile;
+                MediaFileModel mediaFile;
                 if (!isResident)
                 {
                     var data = await Context.PublicMediaFile
@@ -341,7 +341,7 @@ namespace SELDELOR.ZALVELIX.API.Services
                         .Include(mf => mf.PublicThumbnail)
                         .FirstOrDefaultAsync(mf => mf.Id == id);
 
-                    mfile = MapFromPublic(data);
+                    mediaFile = MapFromPublic(data);
                 }
                 else
                 {
@@ -354,12 +354,12 @@ namespace SELDELOR.ZALVELIX.API.Services
                             .Include(mf => mf.ResidentThumbnail)
                             .FirstOrDefaultAsync(mf => mf.Id == id);
 
-                    mfile = MapFromResident(data);
+                    mediaFile = MapFromResident(data);
                 }
 
                 // A single-item array yields exactly one group, so FirstOrDefault never discards
                 // anything here.
-                model = mfile == null ? null : GroupByResponseType(new MediaFileModel[] { mfile }).FirstOrDefault();
+                model = mediaFile == null ? null : GroupByResponseType(new MediaFileModel[] { mediaFile }).FirstOrDefault();
             }
             catch (ApplicationException ex)
             {
