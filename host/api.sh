@@ -3,7 +3,7 @@
 # Waits until api/kiosks answers. Logs: /tmp/seldelor-api/.
 set -e
 cd "$(dirname "$0")/.."
-site=$PWD/001_SELDELOR/src/ZALVELIX/API
+site=$PWD/SELDELOR.ZALVELIX.API
 mkdir -p /tmp/seldelor-api /var/lib/seldelor
 # ASP.NET runs shadow copies of bin/, so SQLite's native library is found through LD_LIBRARY_PATH.
 export LD_LIBRARY_PATH=$site/bin MONO_IOMAP=all MONO_EVENTLOG_TYPE=${MONO_EVENTLOG_TYPE:-local:/tmp/seldelor-eventlog}
