@@ -137,9 +137,9 @@ namespace SELDELOR.ZALVELIX.API.Services
             catch (ApplicationException aex)
             {
                 string idMember = string.Format("{0}={1}", nameof(id), id);
-                string retMember = string.Format("{0}={1}", nameof(isResident), isResident);
+                string isResidentMember = string.Format("{0}={1}", nameof(isResident), isResident);
 
-                ServiceBase.LogException(string.Format("{0}.{1}({2}, {3})", nameof(ThumbnailService), nameof(GetById), idMember, retMember), aex);
+                ServiceBase.LogException(string.Format("{0}.{1}({2}, {3})", nameof(ThumbnailService), nameof(GetById), idMember, isResidentMember), aex);
             }
 
             return thumbnail;
@@ -234,9 +234,9 @@ namespace SELDELOR.ZALVELIX.API.Services
                 errMsg = aex.InnerException?.Message ?? aex.Message;
 
                 string idMember = string.Format("{0}={1}", nameof(id), id);
-                string retMember = string.Format("{0}={1}", nameof(isResident), isResident);
+                string isResidentMember = string.Format("{0}={1}", nameof(isResident), isResident);
 
-                ServiceBase.LogException(string.Format("{0}.{1}({2}, {3})", nameof(ThumbnailService), nameof(Put), idMember, retMember), aex);
+                ServiceBase.LogException(string.Format("{0}.{1}({2}, {3})", nameof(ThumbnailService), nameof(Put), idMember, isResidentMember), aex);
             }
 
             return errMsg;
@@ -279,9 +279,9 @@ namespace SELDELOR.ZALVELIX.API.Services
                 errMsg = aex.InnerException?.Message ?? aex.Message;
 
                 string idMember = string.Format("{0}={1}", nameof(id), id);
-                string retMember = string.Format("{0}={1}", nameof(isResident), isResident);
+                string isResidentMember = string.Format("{0}={1}", nameof(isResident), isResident);
 
-                ServiceBase.LogException(string.Format("{0}.{1}({2}, {3})", nameof(ThumbnailService), nameof(Delete), idMember, retMember), aex);
+                ServiceBase.LogException(string.Format("{0}.{1}({2}, {3})", nameof(ThumbnailService), nameof(Delete), idMember, isResidentMember), aex);
             }
 
             return errMsg;
