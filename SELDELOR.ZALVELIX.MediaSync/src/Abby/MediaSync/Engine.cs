@@ -1498,7 +1498,7 @@ namespace SELDELOR.Abby.MediaSync
 
             try
             {
-                var result = new KioskClient(_apiBaseUrl, _accessToken).GetByMachineName(_machineName, 1);
+                var result = new KioskClient(_apiBaseUrl, _accessToken).GetByMachineName(_machineName, KioskTypeId.Abby);
 
                 if (!string.IsNullOrEmpty(result.ErrorMessage))
                 {

@@ -1633,7 +1633,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
             try
             {
                 IKioskClient client = new KioskClient(_apiBaseUrl, _accessToken);
-                var result = client.GetByMachineName(Environment.MachineName, 1);
+                var result = client.GetByMachineName(Environment.MachineName, KioskTypeId.Abby);
                 if (!string.IsNullOrEmpty(result.ErrorMessage))
                 {
                     throw new ApplicationException(result.ErrorMessage);
