@@ -459,7 +459,7 @@ internal class ControllerService : ServiceBase
                 }
                 if (rangeHasChanged)
                 {
-                    var message = CreateMessageBodyFromButton(ButtonIndexRangeState, pollingRange ? 999 : 0);
+                    var message = CreateMessageBodyFromButton(ButtonIndexRangeState, pollingRange ? (int)RotationSensorStep.StepMax : 0);
                     SystemEventLogger.WriteEntry("Sending range event. Message=" + message,
                         SystemEventLogType.ControllerService, EventLogEntryType.Information);
                 }
