@@ -1261,8 +1261,7 @@ namespace SELDELOR.ZALVELIX.MediaSync
 
             // ErrorSeverity is 1 when any error message was captured and null otherwise.
             // IsModified stays false on error.
-            var status = new KioskStatus { IsModified = isModified, ErrorMessage = errMsg, ErrorSeverity = string.IsNullOrEmpty(errMsg) ? null : 1 };
-            return status;
+            return new KioskStatus { IsModified = isModified, ErrorMessage = errMsg, ErrorSeverity = string.IsNullOrEmpty(errMsg) ? null : 1 };
         }
 
         private RemoteResidentModel GetRemoteResidentWithPicture(int residentId)
